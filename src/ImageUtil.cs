@@ -1,0 +1,19 @@
+using BestHTTP;
+using UnityEngine;
+using UnityEngine.UI;
+
+public class ImageUtil 
+{
+    /// <summary>
+    /// Swaps the image's sprite once the download completes, pivoted at the centre.
+    /// </summary>
+    public static void SetImageSpriteFromeUrl(string url, Image img)
+    {
+        HTTPRequest request = new HTTPRequest(new System.Uri(url), (req, resp) => {
+            Texture2D texture = resp.DataAsTexture2D;
+            img.sprite = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0.5f, 0.5f));
+        });
+
+        request.Send();
+    }
+}

@@ -1,0 +1,57 @@
+using System;
+using System.Reflection;
+using System.Collections.Generic;
+
+public class RemoteAction
+{
+	/// <summary>
+	/// Only listed class and method pairs run; class names must match the config text exactly.
+	/// </summary>
+	public Dictionary<string, string[]> WHITE_LIST_CLASS = new Dictionary<string, string[]>
+	{
+		{"AccountProviderManager", new string[]{"SignOut"}},
+		{"RemoteAction", new string[]{"Test"}}
+	};
+
+	public bool needSignIn { get; set; }
+
+	public int order { get; set; }
+
+	public string className { get; set; }
+
+	public string methodName { get; set; }
+
+	public object[] parameters;
+
+	public void Execute()
+	{
+		if(isPermittedAction() == false)
+		{
+			return;
+		}
+
+		try
+		{
+			var inisInfo = Assembly.GetExecutingAssembly().GetType(className);
+			var method = inisInfo.GetMethod(methodName);
+
+			// The method is invoked as static; an unknown type or method, or any invocation error,
+			// is only logged.
+			method.Invoke(inisInfo, parameters);
+		}
+		catch(Exception e)
+		{
+			UnityEngine.Debug.LogError("Execute Remote Action Fail:\n" + e.Message);
+		}
+	}
+
+	private bool isPermittedAction()
+	{
+		return WHITE_LIST_CLASS.ContainsKey(className) && Array.IndexOf<string>(WHITE_LIST_CLASS[className], methodName) > -1;
+	}
+
+	public static void Test(string testString = "")
+	{
+		ModalFactory.Instance.ShowTip("Test Remote Action!" + testString, null);
+	}
+}
