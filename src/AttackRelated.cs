@@ -22,6 +22,9 @@ public class TryAttackResult {
         FAIL_NO_QUOTA,
         FAIL_NO_ENOUGH_Q
     }
+    public const int RESULT_OK = (int)ATTACK_RESULT.SUCCESS;
+    public const int RESULT_NO_QUOTA = (int)ATTACK_RESULT.FAIL_NO_QUOTA;
+    public const int RESULT_NO_ENOUGH_Q = (int)ATTACK_RESULT.FAIL_NO_ENOUGH_Q;
 
     /// <summary>
     /// -1: unknow, 0: attack, 1: train, 2: practice

@@ -3,12 +3,12 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 
-public class CommonUtil 
+public static class CommonUtil 
 {
     /// <summary>
     /// Chunks in order; the last chunk holds the remainder. Example: 5 items by 2 gives [2,2,1].
     /// </summary>
-    public static List<List<T>> SplitList<T>(List<T> list, int listItemCount)
+    public static List<List<T>> SplitList<T>(this List<T> list, int listItemCount)
     {
         return list.Select((x, i) => new { Index = i, Value = x })
                 .GroupBy(x => x.Index / listItemCount)

@@ -56,7 +56,7 @@ public abstract class Coord
     return coord._coord;
   }
 
-  public static explicit operator Vector3(Coord coord)
+  public static implicit operator Vector3(Coord coord)
   {
     return coord._coord;
   }

@@ -3,7 +3,6 @@ using UnityEngine.UI;
 using UnityEngine.Events;
 using I2.Loc;
 using Pathfinding.Serialization.JsonFx;
-using DevelMentor.Json;
 using RSG;
 using UnityEngine.EventSystems;
 using Valderix;

@@ -105,7 +105,7 @@ public class EffectUtil : Singleton<EffectUtil>
 	/// <summary>
 	/// Scaling up starts from zero size, scaling down ends at zero, whatever the current scale.
 	/// </summary>
-	public IPromise Scale(GameObject go, float durationSecond, bool isScaleUp)
+	public IPromise Scale(GameObject go, float durationSecond, bool isScaleUp = false)
 	{
 		Vector3 fromScale = isScaleUp ? Vector3.zero : Vector3.one;
 		Vector3 toScale = isScaleUp ? Vector3.one : Vector3.zero;
@@ -202,11 +202,11 @@ public class EffectUtil : Singleton<EffectUtil>
 		return SlideDisplacement(rect, displacement, durationSecond, isHorizontal, direction, isSlideFrom);
 	}
 
-    public IPromise SlideDisplacement(RectTransform rect, float displacement, float durationSecond, bool isHorizontal, bool direction, bool isSlideFrom)
+    public IPromise SlideDisplacement(RectTransform rect, float displacement, float durationSecond, bool isHorizontal = false, bool isVertical = false, bool isSlideFrom = false)
     {
         // SLIDE_FROM animates from the offset back to the current position; SLIDE_TO moves from
         // the current position out to the offset.
-        float factor = direction ? -1 : 1;
+        float factor = isVertical ? -1 : 1;
         factor = isSlideFrom ? factor : (factor * -1);
 
 		Vector2 offset = isHorizontal ? new Vector2(displacement, 0) : new Vector2(0, displacement);

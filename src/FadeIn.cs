@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using MyUtil;
 using RSG;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,10 +1,9 @@
 using Valderix;
+using AnalyticsEvents = Valderix.AnalyticsEvents;
 using System.Collections.Generic;
-using MyUtil;
 using RSG;
 using UnityEngine;
 using UnityEngine.SceneManagement;
-using MyUtil.Request;
 
 /// <summary>
 /// Loops the opening animation until sign-in has decided which scene to open, then moves to that

@@ -1,6 +1,5 @@
 using UnityEngine;
 using RSG;
-using ValderixAPIs;
 
 /// <summary>
 /// Owns the map lifecycle: InitMap subscribes to camera and hexagon events, DestroyMap unsubscribes

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using RSG;
-using ValderixAPIs;
 
 public class MessageCenter : Singleton<MessageCenter>
 {

@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using System.Collections.Generic;
 using RSG;
-using ValderixAPIs;
 
 /// <summary>
 /// Keeps the mission list and the ids of current missions in step with the server.

@@ -25,7 +25,7 @@ public class ModalFactory : Singleton<ModalFactory>
         }
     }
 
-    public void ShowConfirm(Modal.ConfirmType type, string message, UnityAction positiveAction, UnityAction negtiveAction)
+    public void ShowConfirm(Modal.ConfirmType type, string message, UnityAction positiveAction, UnityAction negtiveAction = null)
     {
         try {
             GetModal ("ModalConfirm").ShowConfirm (type, message, positiveAction, negtiveAction);

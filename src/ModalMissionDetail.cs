@@ -1,5 +1,4 @@
 using System;
-using Battle;
 using Valderix;
 using I2.Loc;
 using UnityEngine;

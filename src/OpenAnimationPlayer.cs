@@ -13,6 +13,8 @@ public class OpenAnimationPlayer : MonoBehaviour {
     GROW,
     SHRINK,
     MOVE,
+    STOP_TWINKLE,
+    NONE,
   };
 
   /// <summary>

@@ -242,9 +242,9 @@ public class QuestionManager : Singleton<QuestionManager>
     }
 
 	/// <summary>
-	/// isAttack is not used by this method.
+	/// randomSelection is not used by this method.
 	/// </summary>
-	public IPromise RenderQuestion(Question q, bool isAttack)
+	public IPromise RenderQuestion(Question q, bool randomSelection)
     {
         var promise = new Promise((resolved, rejected) => {
 

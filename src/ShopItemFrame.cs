@@ -1,8 +1,6 @@
-using MyUtil;
 using RSG;
 using UnityEngine;
 using UnityEngine.UI;
-using Utils = MyUtil.Utils;
 
 /// <summary>
 /// Shows one shop item and opens the shared checkout modal when it is tapped. The checkout modal is

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using MyUtil;
 using RSG;
 using UnityEngine;
 using UnityEngine.UI;

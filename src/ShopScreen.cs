@@ -1,10 +1,8 @@
 using System;
-using MyUtil;
 using RSG;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
-using Utils = MyUtil.Utils;
 
 /// <summary>
 /// Shop and bag screen. It switches between the two panels, filters items by kind, and updates the

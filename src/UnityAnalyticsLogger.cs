@@ -55,7 +55,7 @@ public class UnityAnalyticsLogger : MonoBehaviour, IAnalyticsLogger {
 		var properties = new Dictionary<string, object>() {
 			{ SCREEN_TITLE, title }
 		};
-		Analytics.CustomEvent(eventName, properties);
+		UnityEngine.Analytics.Analytics.CustomEvent(eventName, properties);
 	}
 
 	public void LogEvent(string category, string action, string label, long value) {
@@ -77,7 +77,7 @@ public class UnityAnalyticsLogger : MonoBehaviour, IAnalyticsLogger {
 
 		// The category is the custom event name, with the action, label and value carried as
 		// parameters.
-		Analytics.CustomEvent(category, properties);
+		UnityEngine.Analytics.Analytics.CustomEvent(category, properties);
 	}
 
 	public void LogTiming(string category, long interval, string name, string label) {
@@ -99,7 +99,7 @@ public class UnityAnalyticsLogger : MonoBehaviour, IAnalyticsLogger {
 
 		// Timing events are also named by category, so they share an event name with ordinary
 		// events of the same category.
-		Analytics.CustomEvent(category, properties);
+		UnityEngine.Analytics.Analytics.CustomEvent(category, properties);
 	}
 
 	private void checkEnable() {

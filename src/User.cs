@@ -3,6 +3,7 @@ using System.Linq.Expressions;
 using System.Text.RegularExpressions;
 using SQLite4Unity3d;
 using Valderix;
+using AnalyticsEvents = Valderix.AnalyticsEvents;
 /// <summary>
 /// Local record of a signed-in user, stored through ORMModel; each Find returns the first row
 /// matching the predicate, or whatever Find yields when none match.

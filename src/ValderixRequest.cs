@@ -39,19 +39,19 @@ public class ValderixRequest
   public ValderixRequest(
     string url,
     Dictionary<string,string> parameters = null,
-    bool checkUser = true,
-    float timeoutSecond = DEFAULT_TIMEOUT_SECOND,
-    int maxRetryCount = DEFAULT_MAX_RETRY_COUNT,
-    bool isApiRequest = true,
-    BeforeRetry beforeRetryHook = null
+    bool needAccessToken = true,
+    float timeout = DEFAULT_TIMEOUT_SECOND,
+    int retries = DEFAULT_MAX_RETRY_COUNT,
+    bool logNewUser = true,
+    BeforeRetry beforeRetry = null
   )
   {
-    _isAPIRequest = isApiRequest;
+    _isAPIRequest = logNewUser;
     initRequestIdentity(url);
-    setRequestConfig(timeoutSecond,checkUser,maxRetryCount);
+    setRequestConfig(timeout,needAccessToken,retries);
     initRequestStatus();
     setRequestData(url,parameters);
-    setRequestHooks(beforeRetryHook);
+    setRequestHooks(beforeRetry);
   }
   public int requestId
   {

@@ -1,0 +1,1 @@
+/* The question pages run no script of their own. */
