@@ -24,7 +24,11 @@ public static class Scenes
 		string[] names = { "ModalTip", "ModalConfirm", "ModalMessage", "ModalError", "ModalLoading", "ModalLoadingProgress" };
 		factory.modals = System.Array.ConvertAll(names, name => SceneKit.Add<Modal>(name, factory.transform));
 		SceneKit.Wire(factory.modals[5].gameObject.AddComponent<LoadingProgress>());
-		SceneKit.Add<AudioController>().audioMixer = new UnityEngine.Audio.AudioMixer();
+		new GameObject("ModalBackground", typeof(RectTransform), typeof(UnityEngine.UI.Image)).transform.SetParent(factory.modals[4].transform, false);
+		// The mixer is an asset that every scene shares.
+		var mixer = Resources.Load("Audios/Mixer") as UnityEngine.Audio.AudioMixer;
+		if (mixer == null) Resources.Register("Audios/Mixer", mixer = new UnityEngine.Audio.AudioMixer());
+		SceneKit.Add<AudioController>().audioMixer = mixer;
 		new GameObject("PureWebview").tag = WebViewManager.PURE_WEB_VIEW_TAG_NAME;
 	}
 

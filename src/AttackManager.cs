@@ -215,15 +215,15 @@ public class AttackManager : Singleton<AttackManager> {
                 // Counl't get question and no_quota
                 if (isNoQuota) {
                     resolved(1);
+                    return;
                 }
 
                 // Couldn't attack hexagon as question is insufficient
                 if (!has_enough_question) {
                     resolved(2);
+                    return;
                 }
 
-                // The non-short-circuit & evaluates both flags; when no quota and no questions
-                // both hold, 1 wins because the first resolve counts.
                 if (!isNoQuota & has_enough_question) {
 
                     var remainSeconds = Convert.ToSingle((string)res["remain_seconds"]);

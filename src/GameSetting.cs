@@ -168,7 +168,7 @@ public class GameSetting : MonoBehaviour {
 			return value;
 		}
 		var remain = total - border;
-		var value2 = remain / (_interval - border) * (1f - barValueGap);
+		var value2 = barValueGap + remain / (_interval - border) * (1f - barValueGap);
 		return value2;
     }
 
@@ -181,7 +181,7 @@ public class GameSetting : MonoBehaviour {
 			return -80f + volume;
         } 
 		var remain = value - barValueGap;
-		var volume2 = remain / (1f - barValueGap) * _interval + border;
+		var volume2 = remain / (1f - barValueGap) * (_interval - border) + border;
 		return -80f + volume2;
 
 	}

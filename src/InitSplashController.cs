@@ -33,11 +33,9 @@ public class InitSplashController : MonoBehaviour {
 	}
 
 	private IPromise SetToMap() {
-		// _done is set before CharacterCheck resolves, so the animation loop can finish while
-		// _toScenes is still empty.
-		_done = true;
 		return CharacterManager.Instance.CharacterCheck().Then( sceneName => {
 			_toScenes = sceneName;
+			_done = true;
 			return Promise.Resolved();
 		} );
 

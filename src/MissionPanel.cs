@@ -13,6 +13,10 @@ public class MissionPanel : SlideDownPanel {
 
     void Start() {
         base.init();
+        modalMissionDetail.AddOnMissionQuitListener(onMissionQuit);
+        modalMissionDetail.AddOnMissionStartListener(onMissionStart);
+        modalMissionDetail.AddOnMissionCompleteListener(onMissionComplete);
+        modalMissionDetail.AddOnMissionRewardGetListener(onMissionRewardGet);
     }
 
     /// <summary>
@@ -24,10 +28,6 @@ public class MissionPanel : SlideDownPanel {
         listView.ClearList();
     }
 
-    /// <summary>
-    /// init registers the four mission listeners again on each slide-in, so handlers can build up
-    /// across repeated opens.
-    /// </summary>
     protected override void onPanelSlidedIn() {
         init();
         refreshMission();
@@ -99,12 +99,6 @@ public class MissionPanel : SlideDownPanel {
         listView.SetPaddingTop(Screen.height * 0.08f);
         listView.SetPaddingBottom(Screen.height * 0.02f);
         listView.SetOnAddedEvent(new ListView.OnItemAdded(onMissionAdded));
-
-
-        modalMissionDetail.AddOnMissionQuitListener(onMissionQuit);
-        modalMissionDetail.AddOnMissionStartListener(onMissionStart);
-        modalMissionDetail.AddOnMissionCompleteListener(onMissionComplete);
-        modalMissionDetail.AddOnMissionRewardGetListener(onMissionRewardGet);
     }
 
 }

@@ -44,7 +44,7 @@ public class ModalCheckout : ModalShopItem
 				{
 					processFailed("Shop/BuyingFailed");
 				}
-			);
+			).Catch(err => Singleton<ModalFactory>.Instance.ShowMessage(err.Message));
         });
     }
 

@@ -40,7 +40,7 @@ public class PasswordSetting : MonoBehaviour {
 				Singleton<UserManager>.Instance.DoChangePassword(inputOldPassword.text, inputPassword.text)
 				.Then(() => {
 					Singleton<ModalFactory>.Instance.HideLoadingModal();
-					PreferenceManager.Password = inputPassword.text.ToLower();
+					PreferenceManager.Password = inputPassword.text;
 					Singleton<ModalFactory>.Instance.ShowTip(
                   ScriptLocalization.Get("MainMenu/Setting/ChangePasswordSuccess"),null);
 					inputOldPassword.text = string.Empty;

@@ -124,13 +124,11 @@ public class PropsManager : Singleton<PropsManager> {
         return new Promise ((resolved, rejected) => {
             Singleton<RequestManager>.Instance.DoQuery (APIBackpack.MonsterTranslations ())
                 .Then (response => {
-                    // The promise resolves only on success; on failure it is never resolved or
-                    // rejected.
                     jsonTranslations = response.DataJSONObject ().AsArray;
                     resolved ();
                 })
                 .Catch(err => {
-                    throw new Exception (ScriptLocalization.Get("Map/Tip/FailedToGetMonsterInfo"));
+                    rejected (new Exception (ScriptLocalization.Get("Map/Tip/FailedToGetMonsterInfo")));
                 });
         });
     }
@@ -157,7 +155,7 @@ public class PropsManager : Singleton<PropsManager> {
                     resolved ();
                 })
                 .Catch (err => {
-                    throw new Exception (ScriptLocalization.Get("Map/Tip/FailedToGetMonsterInfo"));
+                    rejected (new Exception (ScriptLocalization.Get("Map/Tip/FailedToGetMonsterInfo")));
                 });
         });
     }

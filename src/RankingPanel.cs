@@ -138,12 +138,11 @@ public class RankingPanel : SlideDownPanel
 		{
 			return;
 		}
-		// An empty list returns before ClearList, so that view keeps whatever rows it had before.
+		listViewRanking.ClearList();
 		if (rankList.Count == 0)
 		{
 			return;
 		}
-		listViewRanking.ClearList();
 		listViewRanking.SetOnAddedEvent(onRankAdded);
 		foreach (Rank rank in rankList)
         {

@@ -35,9 +35,10 @@ public class RemoteAction
 			var inisInfo = Assembly.GetExecutingAssembly().GetType(className);
 			var method = inisInfo.GetMethod(methodName);
 
-			// The method is invoked as static; an unknown type or method, or any invocation error,
-			// is only logged.
-			method.Invoke(inisInfo, parameters);
+			// A static method is invoked on the class, any other on its singleton Instance; an unknown
+			// type or method, or any invocation error, is only logged.
+			var target = method.IsStatic ? null : inisInfo.GetProperty("Instance", BindingFlags.Public | BindingFlags.Static | BindingFlags.FlattenHierarchy).GetValue(null, null);
+			method.Invoke(target, parameters);
 		}
 		catch(Exception e)
 		{

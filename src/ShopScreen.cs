@@ -148,11 +148,11 @@ public class ShopScreen : MonoBehaviour {
 	private void onPurchaseSuccess( Monster monster ) {
 		// The balance is worked out from the label's current text rather than a fresh server
 		// value, so the label must always hold a plain integer.
-		txtMoney.text = ( Convert.ToInt32( txtMoney.text ) - monster.money ).ToString();
+		txtMoney.text = ( Convert.ToInt32( txtMoney.text ) - monster.money * checkoutPanel.GetAmount() ).ToString();
 	}
 
 	private void onSellSuccess( Monster monster ) {
-		txtMoney.text = ( Convert.ToInt32(txtMoney.text) + monster.sell_price).ToString();
+		txtMoney.text = ( Convert.ToInt32(txtMoney.text) + monster.sell_price * sellPanel.GetAmount()).ToString();
 	}
 	#endregion
 }

@@ -36,6 +36,7 @@ public static class GameServer
         builder.Logging.ClearProviders();
         builder.Services.Configure<HostOptions>(o => o.ShutdownTimeout = TimeSpan.FromSeconds(2));
         var world = new World(seedPath ?? Path.Combine(AppContext.BaseDirectory, "seed.json"));
+        world.BaseUrl = $"http://127.0.0.1:{port}";
         Current = world;
         builder.Services.AddSingleton(world);
         var app = builder.Build();
@@ -43,7 +44,11 @@ public static class GameServer
         app.Use(async (c, next) =>
         {
             if (c.WebSockets.IsWebSocketRequest) await Socket(world, c);
-            else await next();
+            else
+            {
+                lock (world.Requests) world.Requests.Add(c.Request.Path);
+                await next();
+            }
         });
         MapAccounts(app, world);
         MapGame(app, world);
@@ -182,7 +187,7 @@ public static class GameServer
         }
         var groups = new List<object> { group("World", w.Accounts.Where(a => a.Gc.character_id != -1 || a == acc)) };
         foreach (var id in acc.Classes)
-            groups.Add(group((string)w.Find(w.Classes, "id", id)["name"], w.Accounts.Where(a => a.Classes.Contains(id))));
+            groups.Add(group((string)w.Find(w.Classes, "id", id)["name"], w.Accounts.Where(a => a.Classes.Contains(id) && value(a) > 0))); // a class lists who scored
         return groups;
     }
 
@@ -210,7 +215,8 @@ public static class GameServer
             return new { user = w.NewAccount(name, password, name, FirstCourse(w)).User };
         }, auth: false);
         Api(app, w, "/api/open_id/facebook/{token}/{uid}", r => OpenId(w, "facebook", r.Route("uid"), (u, id) => u.facebook_id = id), false);
-        Api(app, w, "/api/open_id/google_play_service", r => OpenId(w, "google", r.Field("id_token") ?? r.Field("auth_code"), (u, id) => u.google_id = id), false);
+        // The id token names its user ("google-token-<id>" from the sign-in stand-in), as a verified token's subject would.
+        Api(app, w, "/api/open_id/google_play_service", r => OpenId(w, "google", r.Field("id_token")?.Replace("google-token-", ""), (u, id) => u.google_id = id), false);
         Api(app, w, "/api/open_id/qq/{token}/{uid}/{name?}", r => OpenId(w, "qq", r.Route("uid"), (u, id) => u.qq_connect_id = id), false);
         Api(app, w, "/api/open_id/wechat/{token}/{uid}", r => OpenId(w, "wechat", r.Route("uid"), (u, id) => u.wechat_id = id), false);
         Raw(app, w, "/application/terms_of_use", r =>
@@ -220,7 +226,7 @@ public static class GameServer
             var info = new[] { "China", "Global" }.Select(country => new
             {
                 country,
-                config = new { is_force_upgrade = false, current_version = "0.0.0", download_path = "https://example.invalid/download", remote_actions = Array.Empty<object>() },
+                config = w.Config,
             });
             var platforms = new[] { "Android", "IPhonePlayer", "WindowsEditor", "OSXEditor", "LinuxEditor", "WindowsPlayer", "OSXPlayer", "LinuxPlayer" };
             return Results.Json(platforms.Select(platform => new { platform, info }), World.Json);
@@ -538,10 +544,10 @@ public static class GameServer
         id = (int)q["id"], status = "published", course_id = 1, difficulty_id = 1, level = 1, maker_gc_id = 0, media_type = 5,
         publisher_id = 1, book_volume_id = 0, section_id = (int)q["section_id"], serial_number = "Q" + (int)q["id"],
         q_info_table_name = (string)q["type"] switch { "choice" => "question_choice", "basic" => "question_basics", _ => "question_fill_ins" },
-        q_info_id = (int)q["info"]["id"], ques_topic_id = 0, ques_type_id = TypeId(w, q), total_count = 0,
+        q_info_id = (int?)q["info"]?["id"] ?? 0, ques_topic_id = 0, ques_type_id = TypeId(w, q), total_count = 0,
         ans_slot_count = (int)q["ans_slot_count"], average_square_time = 0, average_time = 0,
         title = (string)q["title"], description = "", answer = "", answer_type = (string)q["answer_type"],
-        ques_text = new { url = "" },
+        ques_text = new { url = q["page"] == null ? "" : w.BaseUrl + "/question_pages/" + (int)q["id"] },
     };
 
     static JsonNode PickQuestion(World w, Account acc)
@@ -578,7 +584,7 @@ public static class GameServer
             remain_seconds = Math.Max(0, (int)(room.Ends - DateTime.UtcNow).TotalSeconds),
             org_owner_gc_id = room.OrgOwner,
             attack_questions = new[] { QuestionView(w, q) },
-            q_infos = new Dictionary<string, JsonNode> { [TypeId(w, q).ToString()] = new JsonArray(q["info"].DeepClone()) },
+            q_infos = q["info"] == null ? new() : new Dictionary<string, JsonNode> { [TypeId(w, q).ToString()] = new JsonArray(q["info"].DeepClone()) },
         };
     }
 
@@ -596,9 +602,8 @@ public static class GameServer
         if (hm != -1 && !h.Monsters.Any(m => m.Hm == hm)) throw new ApiError("MONSTER_NOT_FOUND");
         EndFight(acc);
         float cost = saveEnergy ? 0.5f : 1f;
-        if (acc.Gc.quota < cost) return new { is_no_quota = true, is_attack_monster = hm != -1, has_enough_question = true };
         var q = PickQuestion(w, acc);
-        if (q == null) return new { is_no_quota = false, is_attack_monster = hm != -1, has_enough_question = false };
+        if (acc.Gc.quota < cost || q == null) return new { is_no_quota = acc.Gc.quota < cost, is_attack_monster = hm != -1, has_enough_question = q != null };
         acc.Gc.quota -= cost;
         acc.Room = new Room
         {
@@ -691,6 +696,7 @@ public static class GameServer
             EndFight(r.Acc);
             return Empty;
         });
+        Raw(app, w, "/question_pages/{id}", r => (string)w.Find(w.Questions, "id", r.Int("id"))?["page"] ?? throw new ApiError("QUESTION_NOT_FOUND"), auth: false);
         Api(app, w, "/api/rooms/resume_fight", r => r.Acc.Room == null ? throw new ApiError("NO_FIGHT") : FightData(w, r.Acc));
         Api(app, w, "/api/questions/explanation/{qid}", r =>
         {

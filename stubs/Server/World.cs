@@ -100,12 +100,18 @@ public class World
     public const int AttackSeconds = 60, Damage = 60, Heal = 30;
 
     public JsonObject Seed;
+    public string BaseUrl;
     public List<Account> Accounts = new();
     public Dictionary<(int, int), Hex> Map = new();
     public Dictionary<int, int> SectionParent = new();
     public Dictionary<int, int> Seats = new(); // key classId * 1000 + seat -> gc id
+    public readonly List<string> Requests = new(); // the paths asked for, in order
     readonly List<(WebSocket Socket, int GcId)> sockets = new();
     int nextId = 1, nextHm = 1, nextItem = 1, nextRoom = 1;
+
+    // What /UnityApp/config.json gives every platform and country (a test may change it).
+    public JsonObject Config = new() { ["is_force_upgrade"] = false, ["current_version"] = "0.0.0",
+        ["download_path"] = "https://example.invalid/download", ["remote_actions"] = new JsonArray() };
 
     public JsonArray Terrains => Seed["terrains"].AsArray();
     public JsonArray Monsters => Seed["monsters"].AsArray();

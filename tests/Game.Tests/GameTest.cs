@@ -22,8 +22,16 @@ public abstract class GameTest : IDisposable
 		World = GameServer.Current;
 		Environment.SetEnvironmentVariable(GameServerAddress.Setting, "http://127.0.0.1:" + port);
 		Environment.SetEnvironmentVariable("GAME_DATA_PATH", Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N")));
-		EngineLoop.Reset();
+		Restart();
+	}
+
+	// The app is closed and opened again: the engine and the game's static state start anew, stored data
+	// stays. The snapshot of the static values is taken first, so what its initialisers make (a BuildConfig,
+	// through ServerDef.HOST) is gone before any scene is built.
+	protected static void Restart()
+	{
 		ResetGameStatics();
+		EngineLoop.Reset();
 	}
 
 	public void Dispose()
@@ -63,9 +71,9 @@ public abstract class GameTest : IDisposable
 	protected static bool RunUntil(Func<bool> cond, float seconds = 20f) { return EngineLoop.RunUntil(cond, seconds); }
 
 	// Loads the first scene as the app does at launch and runs until the game has moved on from it.
-	protected static string Launch(int countryIndex = 0)
+	protected static string Launch(int countryIndex = 0, int environmentIndex = 0)
 	{
-		Scenes.Register(countryIndex);
+		Scenes.Register(countryIndex, environmentIndex);
 		UnityEngine.SceneManagement.SceneManager.LoadScene(Scenes.InitSplash);
 		RunUntil(() => Application.loadedLevelName != "" && Application.loadedLevelName != Scenes.InitSplash);
 		return Application.loadedLevelName;

@@ -1,0 +1,67 @@
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+using Object = UnityEngine.Object;
+
+public class ContentTests : GameTest
+{
+	// A list row: a button with its texts (name, parent path) and the Section the screen reads back.
+	static void Block(string name)
+	{
+		Section row = SceneKit.Add<Section>(name);
+		row.gameObject.AddComponent<Button>();
+		SceneKit.Add<Text>("TextName", row.transform);
+		SceneKit.Add<Text>("TextParent", row.transform);
+		Resources.Register("Prefabs/ContentChoose/" + name, row.gameObject);
+	}
+
+	static ContentChoose OpenContentChoose()
+	{
+		EngineLoop.Build(() => {
+			foreach (string name in new[] { "BlockPublisher", "BlockSubject", "BlockChapter", "BlockSection" }) Block(name);
+			ContentChoose screen = MapScene.Screen<ContentChoose>("ContentChoose");
+			SceneKit.Wire(screen);
+			foreach (Button b in new[] { screen.btnConfirm, screen.btnPrevious }) SceneKit.Add<Text>("Text", b.transform);
+			screen.hintModal.SetActive(false);
+			Resources.Register("Prefabs/Scenes/ContentChoose", screen.transform.parent.gameObject);
+		});
+		MapScene.Register();
+		Assert.True(MapScene.Open());
+		Object.FindObjectOfType<MainMenu>().btnContent.onClick.Invoke();
+		Assert.True(RunUntil(() => ScenesController.currentScreenName == "ContentChoose"));
+		return Object.FindObjectOfType<ContentChoose>();
+	}
+
+	static void Press(Transform list, string text)
+	{
+		Assert.True(RunUntil(() => list.GetComponentsInChildren<Text>().Any(t => t.text == text)));
+		list.GetComponentsInChildren<Text>().First(t => t.text == text).GetComponentInParent<Button>().onClick.Invoke();
+		EngineLoop.Step();
+	}
+
+	[Fact]
+	public void ChosenSectionsAreSavedAndListed()
+	{
+		ContentChoose screen = OpenContentChoose();
+		Assert.True(RunUntil(() => screen.hintModal.activeSelf));
+		screen.btnChooseContent.onClick.Invoke();
+		Press(screen.hListViewContainer, "Valderix Press");
+		Press(screen.vListViewContainer, "Math");
+		Press(screen.vListViewContainer, "Math Volume 1");
+		Press(screen.vListViewContainer, "Numbers");
+		Assert.True(screen.btnSelectAll.gameObject.activeSelf);
+		screen.btnSelectAll.onClick.Invoke();
+		Assert.True(screen.btnDeSelectAll.gameObject.activeSelf);
+		screen.btnPrevious.onClick.Invoke();
+		Assert.False(screen.btnSelectAll.gameObject.activeSelf);
+		Press(screen.vListViewContainer, "Shapes");
+		screen.btnConfirm.onClick.Invoke();
+		Assert.True(RunUntil(() => World.ByName("alice").DoingSections.Count == 2));
+		Assert.Equal(new[] { 1002, 10011 }, World.ByName("alice").DoingSections.OrderBy(id => id));
+		// Show mode lists the picks with their path.
+		Assert.True(RunUntil(() => screen.vListViewContainer.GetComponentsInChildren<Text>().Any(t => t.text == "Counting")));
+		Assert.Equal(2, screen.vListViewContainer.GetComponentsInChildren<Text>().Count(t => t.name == "TextParent" && t.text != ""));
+		Assert.True(PreferenceManager.HasDoingQset);
+	}
+}
