@@ -24,13 +24,15 @@ public class WebSocketUnity
 	readonly WebSocketUnityDelegate handler;
 	readonly ClientWebSocket socket = new ClientWebSocket();
 	readonly object sendLock = new object();
-	Task sending = Task.CompletedTask;
+	readonly TaskCompletionSource<bool> connected = new TaskCompletionSource<bool>();
+	Task sending;
 	bool opened;
 
 	public WebSocketUnity(string url, WebSocketUnityDelegate handler)
 	{
 		uri = GameServerAddress.Redirect(url);
 		this.handler = handler;
+		sending = connected.Task;
 	}
 
 	public bool IsOpened()
@@ -64,7 +66,7 @@ public class WebSocketUnity
 		return Convert.FromBase64String(text);
 	}
 
-	// ClientWebSocket takes one send at a time, so sends run in order, one after the other.
+	// ClientWebSocket takes one send at a time, so sends wait for the connection and run in order, one after the other.
 	void Enqueue(Func<Task> send)
 	{
 		lock (sendLock) {
@@ -77,7 +79,11 @@ public class WebSocketUnity
 	async Task Run()
 	{
 		try {
-			await socket.ConnectAsync(uri, CancellationToken.None);
+			try {
+				await socket.ConnectAsync(uri, CancellationToken.None);
+			} finally {
+				connected.TrySetResult(true);
+			}
 			Post(() => { opened = true; handler.OnWebSocketUnityOpen(uri.ToString()); });
 			var buffer = new byte[8192];
 			while (true) {

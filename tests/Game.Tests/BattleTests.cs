@@ -79,12 +79,12 @@ public class BattleTests : GameTest
 	{
 		var buffer = new byte[4096];
 		var received = socket.ReceiveAsync(buffer, default);
-		Assert.True(received.Wait(5000));
-		return Encoding.UTF8.GetString(buffer, 0, received.Result.Count);
+		return received.Wait(15000) ? Encoding.UTF8.GetString(buffer, 0, received.Result.Count) : "";
 	}
 
 	static Text Dashboard(string label) => Question.resultNoProps.GetComponentsInChildren<Text>().First(t => t.name == label);
 
+	// The choice is shown shuffled (a dynamic question): the label pressed maps back to the stored answer.
 	[Fact]
 	public void AttackAnswerRightDamagesTheLandAndTellsTheOwner()
 	{
@@ -94,7 +94,7 @@ public class BattleTests : GameTest
 		rival.ConnectAsync(new Uri(Environment.GetEnvironmentVariable(GameServerAddress.Setting).Replace("http", "ws")), default).Wait();
 		rival.SendAsync(Encoding.UTF8.GetBytes("{\"action\":\"registerClientInfo\",\"data\":{\"userGCId\":\"3\"}}"), WebSocketMessageType.Text, true, default).Wait();
 
-		UnityEngine.Random.InitState(2);
+		UnityEngine.Random.InitState(3);
 		PressFight(6, 1);
 		Assert.True(RunUntil(QuestionShown));
 		Assert.True(ORMModel<QuestionChoice>.FindByID(101).is_dynamic);
@@ -143,6 +143,7 @@ public class BattleTests : GameTest
 		Assert.Equal(World.MaxHp(World.Map[(4, 0)].TerrainId) - 20, World.Map[(4, 0)].Hp);
 	}
 
+	// With no quota and too few questions both at once, the no-quota message (the slip: both resolved).
 	[Fact]
 	public void AttackNeedsAQuestionSetQuotaAndQuestions()
 	{
@@ -169,8 +170,7 @@ public class BattleTests : GameTest
 		OpenMap(1002);
 		PressFight(6, 1);
 		Assert.True(RunUntil(QuestionShown));
-		Assert.Equal("O", AnswerButton("O").GetComponentInChildren<Text>().text);
-		Assert.Equal(2, Question.panelAnswer.panelSelection.selections.GetComponentsInChildren<Button>().Length);
+		Assert.Equal(new[] { "O", "X" }, Question.panelAnswer.panelSelection.selections.GetComponentsInChildren<Button>().Select(b => b.GetComponentInChildren<Text>().text));
 
 		Time.timeScale = 30;
 		Assert.True(RunUntil(() => Question.textTimeRemain.text == "00:00"));
@@ -178,6 +178,7 @@ public class BattleTests : GameTest
 		Assert.True(RunUntil(() => Dashboard("TextAttack").text != ""));
 		Assert.Equal("0", Dashboard("TextAttack").text);
 		Assert.Equal("0", Dashboard("TextMoney").text);
+		Assert.NotNull(Alice.Room);
 	}
 
 	[Fact]

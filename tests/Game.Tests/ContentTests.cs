@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Text.Json.Nodes;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -63,5 +64,36 @@ public class ContentTests : GameTest
 		Assert.True(RunUntil(() => screen.vListViewContainer.GetComponentsInChildren<Text>().Any(t => t.text == "Counting")));
 		Assert.Equal(2, screen.vListViewContainer.GetComponentsInChildren<Text>().Count(t => t.name == "TextParent" && t.text != ""));
 		Assert.True(PreferenceManager.HasDoingQset);
+	}
+
+	[Fact]
+	public void PicksStopAtTwentyAndClearAllEmptiesThem()
+	{
+		// A volume of 21 sections, one more than may be picked.
+		var units = new JsonArray();
+		for (int i = 1; i <= 21; i++) units.Add(new JsonArray(2000 + i, "Unit " + i, i, new JsonArray(), 101));
+		World.Seed["publishers"][0][2][0][2].AsArray().Add(new JsonArray(101, "Math Volume 2", 2016, 2, 0, 0, units));
+		string overLimit = I2.Loc.ScriptLocalization.Get("ContentChoose/Tip/OverLimitMaxSection");
+		ContentChoose screen = OpenContentChoose();
+		Assert.True(RunUntil(() => screen.hintModal.activeSelf));
+		screen.btnChooseContent.onClick.Invoke();
+		Press(screen.hListViewContainer, "Valderix Press");
+		Press(screen.vListViewContainer, "Math");
+		Press(screen.vListViewContainer, "Math Volume 2");
+		screen.btnSelectAll.onClick.Invoke();
+		Assert.Equal(overLimit, MapScene.Tip);
+		Assert.Equal(20, screen.vListViewContainer.GetComponentsInChildren<Section>().Count(s => s.GetChecked()));
+		ModalFactory.Instance.modals[0]._btnPositive.onClick.Invoke();
+		Assert.True(RunUntil(() => MapScene.Tip == ""));
+		Press(screen.vListViewContainer, "Unit 21");
+		Assert.Equal(overLimit, MapScene.Tip);
+		Assert.Equal(20, screen.vListViewContainer.GetComponentsInChildren<Section>().Count(s => s.GetChecked()));
+
+		Assert.True(screen.btnDeSelectAll.gameObject.activeSelf);
+		screen.btnDeSelectAll.onClick.Invoke();
+		Assert.DoesNotContain(screen.vListViewContainer.GetComponentsInChildren<Section>(), s => s.GetChecked());
+		screen.btnConfirm.onClick.Invoke();
+		Assert.Equal(I2.Loc.ScriptLocalization.Get("ContentChoose/Tip/AtLeastOneSection"), MapScene.Tip);
+		Assert.Empty(World.ByName("alice").DoingSections);
 	}
 }
