@@ -2,7 +2,7 @@ using I2.Loc;
 using RSG;
 
 // Changes the player's language: the localization, the server's locale of the user and the local
-// User row (its language_setting is the locale of the props' translations).
+// User row (its language_setting is the locale of the props' translations), and the shop items' names.
 public class LanguageLoader : Singleton<LanguageLoader> {
 	protected override void Initialize() {
 		// updateTextFonts keeps reapplying the font of the current language, so it is started once.
@@ -19,6 +19,7 @@ public class LanguageLoader : Singleton<LanguageLoader> {
 			User user = Singleton<UserManager>.Instance.CurrentUser();
 			user.language_setting = languageCode;
 			user.Save();
+			Singleton<PropsManager>.Instance.UpdateShopItemLocale();
 			return Promise<string>.Resolved(languageCode);
 		});
 	}

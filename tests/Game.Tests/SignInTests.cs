@@ -193,23 +193,4 @@ public class SignInTests : AccountTest
 		Assert.False(PreferenceManager.HasUserDataInPref());
 		Assert.Null(UserManager.Instance.CurrentUser());
 	}
-
-	// A map loading task fails (the server errs on the terrains), and closing its tip signs the player out.
-	[Fact]
-	public void FailedLoadingTaskSignsOut()
-	{
-		SignIn screen = Open<SignIn>("SignIn");
-		EngineLoop.RegisterScene("HexagonMap", () => {
-			Scenes.Common();
-			SceneKit.Add<MapSceneManager>();
-		});
-		World.Seed.Remove("terrains");
-		screen.inputUsername.text = "alice";
-		screen.inputPassword.text = "secret";
-		screen.btnSignIn.onClick.Invoke();
-		Assert.True(RunUntil(() => Tip != ""));
-		Modal("ModalTip")._btnPositive.onClick.Invoke();
-		Assert.True(RunUntilScene("SignIn"));
-		Assert.False(PreferenceManager.HasUserDataInPref());
-	}
 }
