@@ -34,7 +34,7 @@ public partial class SocialTests
 	static ClientWebSocket Listen(int gcId)
 	{
 		var ws = new ClientWebSocket();
-		ws.ConnectAsync(GameServerAddress.Redirect("ws://203.0.113.1:4001/"), default).Wait();
+		ws.ConnectAsync(GameServerAddress.Redirect(ServerDef.WEB_SOCEKT_HOST), default).Wait();
 		ws.SendAsync(Encoding.UTF8.GetBytes("{\"action\":\"registerClientInfo\",\"data\":{\"userGCId\":\"" + gcId + "\"}}"), WebSocketMessageType.Text, true, default).Wait();
 		return ws;
 	}
