@@ -17,6 +17,13 @@ public abstract class AccountProvider {
 		return startSignIn();
 	}
 
+	// Sends the provider's sign-in request to the game server and makes the player of its reply the current user.
+	protected IPromise SignInOnServer(ValderixRequest request) {
+		return Singleton<RequestManager>.Instance.DoQuery(request).Then(response => {
+			return OnSignInSuccess(response, request.requestUrl);
+		});
+	}
+
 	// The reply's data is {"access_token": token, "user": {User}, "gamecharacter": {Gamecharacter} or null}.
 	// The rows are written to SQLite, where UserManager looks the current user up.
 	protected IPromise OnSignInSuccess(ServerResponse response, string signInUrlForWebview) {

@@ -38,9 +38,6 @@ public class ProviderFacebook : AccountProvider {
 	}
 
 	private IPromise signInWithToken(string token, string userId) {
-		ValderixRequest request = APIOpenID.FacebookSignIn(token, userId);
-		return Singleton<RequestManager>.Instance.DoQuery(request).Then(response => {
-			return OnSignInSuccess(response, request.requestUrl);
-		});
+		return SignInOnServer(APIOpenID.FacebookSignIn(token, userId));
 	}
 }

@@ -18,10 +18,7 @@ public class ProviderGoogle : AccountProvider {
 
 	protected override IPromise startSignIn() {
 		return authenticate().Then(() => {
-			ValderixRequest request = APIOpenID.GoogleSignIn(PlayGamesPlatform.Instance.GetServerAuthCode(), PlayGamesPlatform.Instance.GetIdToken(), beforeRetry);
-			return Singleton<RequestManager>.Instance.DoQuery(request).Then(response => {
-				return OnSignInSuccess(response, request.requestUrl);
-			});
+			return SignInOnServer(APIOpenID.GoogleSignIn(PlayGamesPlatform.Instance.GetServerAuthCode(), PlayGamesPlatform.Instance.GetIdToken(), beforeRetry));
 		});
 	}
 

@@ -46,9 +46,6 @@ public abstract class ProviderShareSDK : AccountProvider {
 	}
 
 	private IPromise signInWithToken(string userId, string token, string userName) {
-		ValderixRequest request = signInRequest(userId, token, userName);
-		return Singleton<RequestManager>.Instance.DoQuery(request).Then(response => {
-			return OnSignInSuccess(response, request.requestUrl);
-		});
+		return SignInOnServer(signInRequest(userId, token, userName));
 	}
 }

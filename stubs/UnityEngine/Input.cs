@@ -67,7 +67,7 @@ namespace UnityEngine
 
 		public Vector3 WorldToViewportPoint(Vector3 position)
 		{
-			Vector3 p = Transform.Inverse(transform.rotation) * (position - transform.position);
+			Vector3 p = Quaternion.Inverse(transform.rotation) * (position - transform.position);
 			float h = halfHeight(p.z);
 			return new Vector3(p.x / (2 * h * aspect) + 0.5f, p.y / (2 * h) + 0.5f, p.z);
 		}

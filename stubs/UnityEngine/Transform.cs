@@ -29,8 +29,8 @@ namespace UnityEngine
 		}
 
 		public Quaternion rotation {
-			get { return parentValue == null ? localRotationValue : Mul(parentValue.rotation, localRotationValue); }
-			set { localRotationValue = parentValue == null ? value : Mul(Inverse(parentValue.rotation), value); }
+			get { return parentValue == null ? localRotationValue : parentValue.rotation * localRotationValue; }
+			set { localRotationValue = parentValue == null ? value : Quaternion.Inverse(parentValue.rotation) * value; }
 		}
 
 		public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value.x, value.y, value.z); } }
@@ -48,7 +48,7 @@ namespace UnityEngine
 		public Vector3 InverseTransformPoint(Vector3 point)
 		{
 			Vector3 p = parentValue == null ? point : parentValue.InverseTransformPoint(point);
-			return Divide(Inverse(localRotationValue) * (p - localPositionValue), localScaleValue);
+			return Divide(Quaternion.Inverse(localRotationValue) * (p - localPositionValue), localScaleValue);
 		}
 
 		public void Translate(Vector3 translation, Space relativeTo = Space.Self)
@@ -59,8 +59,8 @@ namespace UnityEngine
 		public void Rotate(Vector3 eulers, Space relativeTo = Space.Self)
 		{
 			Quaternion q = Quaternion.Euler(eulers.x, eulers.y, eulers.z);
-			if (relativeTo == Space.Self) localRotationValue = Mul(localRotationValue, q);
-			else rotation = Mul(q, rotation);
+			if (relativeTo == Space.Self) localRotationValue = localRotationValue * q;
+			else rotation = q * rotation;
 		}
 
 		public void Rotate(float x, float y, float z) { Rotate(new Vector3(x, y, z)); }
@@ -148,17 +148,6 @@ namespace UnityEngine
 		internal static Vector3 Divide(Vector3 a, Vector3 b)
 		{
 			return new Vector3(b.x == 0 ? 0 : a.x / b.x, b.y == 0 ? 0 : a.y / b.y, b.z == 0 ? 0 : a.z / b.z);
-		}
-
-		internal static Quaternion Inverse(Quaternion q) { return new Quaternion(-q.x, -q.y, -q.z, q.w); }
-
-		internal static Quaternion Mul(Quaternion a, Quaternion b)
-		{
-			return new Quaternion(
-				a.w * b.x + a.x * b.w + a.y * b.z - a.z * b.y,
-				a.w * b.y + a.y * b.w + a.z * b.x - a.x * b.z,
-				a.w * b.z + a.z * b.w + a.x * b.y - a.y * b.x,
-				a.w * b.w - a.x * b.x - a.y * b.y - a.z * b.z);
 		}
 	}
 

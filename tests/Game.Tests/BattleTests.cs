@@ -66,10 +66,6 @@ public class BattleTests : GameTest
 
 	static QuestionView Question => Object.FindObjectOfType<QuestionView>();
 
-	static string ModalText(int index) => Singleton<ModalFactory>.Instance.modals[index]._message.text;
-
-	static string Term(string key) => I2.Loc.ScriptLocalization.Get(key);
-
 	static bool QuestionShown() => ScenesController.currentScreenName == "AnswerQuestion" && Question != null && Question.textTimeRemain.gameObject.activeSelf;
 
 	static Button AnswerButton(string label) =>
@@ -151,15 +147,15 @@ public class BattleTests : GameTest
 		Alice.Gc.quota = 0;
 		PreferenceManager.HasDoingQset = false;
 		PressFight(6, 1);
-		Assert.True(RunUntil(() => ModalText(0) == Term("Map/Tip/ChooseContentFirst")));
+		Assert.True(RunUntil(() => Modal("ModalTip")._message.text == Term("Map/Tip/ChooseContentFirst")));
 
 		PreferenceManager.HasDoingQset = true;
 		Singleton<HexagonInfoPanel>.Instance.btnAttack.onClick.Invoke();
-		Assert.True(RunUntil(() => ModalText(2) == Term("Map/Tip/NoQuota")));
+		Assert.True(RunUntil(() => Modal("ModalMessage")._message.text == Term("Map/Tip/NoQuota")));
 
 		Alice.Gc.quota = 20;
 		Singleton<HexagonInfoPanel>.Instance.btnAttack.onClick.Invoke();
-		Assert.True(RunUntil(() => ModalText(2) == Term("Map/Tip/NoEnoughQ")));
+		Assert.True(RunUntil(() => Modal("ModalMessage")._message.text == Term("Map/Tip/NoEnoughQ")));
 		Assert.Null(Alice.Room);
 		Assert.Equal("HexagonMap", ScenesController.currentScreenName);
 	}

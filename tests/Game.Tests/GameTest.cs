@@ -81,6 +81,10 @@ public abstract class GameTest : IDisposable
 		}
 	}
 
+	protected static Modal Modal(string name) { return Array.Find(ModalFactory.Instance.modals, m => m.name == name); }
+
+	protected static string Term(string key) { return I2.Loc.ScriptLocalization.Get(key); }
+
 	protected static bool RunUntil(Func<bool> cond, float seconds = 20f) { return EngineLoop.RunUntil(cond, seconds); }
 
 	// Loads the first scene as the app does at launch and runs until the game has moved on from it.

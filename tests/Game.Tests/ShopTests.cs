@@ -103,7 +103,6 @@ public static class ShopScene
 		return frame.itemDescPanel;
 	}
 
-	public static string Message() { return ModalFactory.Instance.modals.First(m => m.name == "ModalMessage")._message.text; }
 
 	public static bool Idle(ShopScreen shop) { return !shop.groupHideLayer.activeSelf; }
 
@@ -159,7 +158,7 @@ public class ShopTests : GameTest
 		checkout.AddAmount();
 		Assert.Equal("$200", checkout.txtTotal.text);
 		checkout.BuyItems();
-		Assert.True(RunUntil(() => ShopScene.Message() == "Purchase complete.", 5f));
+		Assert.True(RunUntil(() => Modal("ModalMessage")._message.text == "Purchase complete.", 5f));
 		var alice = World.ByName("alice");
 		Assert.Equal((300, 4), (alice.Gc.money, alice.Bag[1].count_in_bag));
 		Gamecharacter gc = UserManager.Instance.CurrentGc();
@@ -176,12 +175,12 @@ public class ShopTests : GameTest
 		ModalCheckout checkout = Checkout(shop, 2);
 		checkout.AddAmount();
 		checkout.AddAmount();
-		Assert.Equal("You do not have enough money.", ShopScene.Message());
+		Assert.Equal("You do not have enough money.", Modal("ModalMessage")._message.text);
 		Assert.Equal(1, checkout.GetAmount());
 
 		alice.Gc.money = 0;
 		checkout.BuyItems();
-		Assert.True(RunUntil(() => ShopScene.Message() == "Purchase failed.", 5f));
+		Assert.True(RunUntil(() => Modal("ModalMessage")._message.text == "Purchase failed.", 5f));
 		Assert.False(alice.Bag.ContainsKey(3));
 		Assert.Equal(500, UserManager.Instance.CurrentGc().money);
 		Assert.Equal("500", shop.txtMoney.text);
@@ -202,7 +201,7 @@ public class ShopTests : GameTest
 		sell.AddAmount();
 		Assert.Equal("$100", sell.txtTotal.text);
 		sell.SellItems();
-		Assert.True(RunUntil(() => ShopScene.Message() == "Sold.", 5f));
+		Assert.True(RunUntil(() => Modal("ModalMessage")._message.text == "Sold.", 5f));
 		var alice = World.ByName("alice");
 		Assert.Equal((600, 0), (alice.Gc.money, alice.Bag[1].count_in_bag));
 		Assert.Equal(600, UserManager.Instance.CurrentGc().money);

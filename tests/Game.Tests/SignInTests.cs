@@ -41,11 +41,7 @@ public abstract class AccountTest : GameTest
 		return RunUntil(() => Application.loadedLevelName == scene, seconds);
 	}
 
-	protected static Modal Modal(string name) { return System.Array.Find(ModalFactory.Instance.modals, m => m.name == name); }
-
 	protected static string Tip { get { return Modal("ModalTip")._message.text; } }
-
-	protected static string Term(string key) { return ScriptLocalization.Get(key, false); }
 
 	protected static void SignInAs(string account, string password)
 	{

@@ -48,7 +48,6 @@ public partial class SocialTests : GameTest
 		return info;
 	}
 
-	static Modal Modal(string name) => Singleton<ModalFactory>.Instance.modals.First(m => m.name == name);
 
 	static bool Done(RSG.IPromise promise)
 	{
