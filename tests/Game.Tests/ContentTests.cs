@@ -73,7 +73,7 @@ public class ContentTests : GameTest
 		var units = new JsonArray();
 		for (int i = 1; i <= 21; i++) units.Add(new JsonArray(2000 + i, "Unit " + i, i, new JsonArray(), 101));
 		World.Seed["publishers"][0][2][0][2].AsArray().Add(new JsonArray(101, "Math Volume 2", 2016, 2, 0, 0, units));
-		string overLimit = I2.Loc.ScriptLocalization.Get("ContentChoose/Tip/OverLimitMaxSection");
+		string overLimit = Term("ContentChoose/Tip/OverLimitMaxSection");
 		ContentChoose screen = OpenContentChoose();
 		Assert.True(RunUntil(() => screen.hintModal.activeSelf));
 		screen.btnChooseContent.onClick.Invoke();
@@ -93,7 +93,7 @@ public class ContentTests : GameTest
 		screen.btnDeSelectAll.onClick.Invoke();
 		Assert.DoesNotContain(screen.vListViewContainer.GetComponentsInChildren<Section>(), s => s.GetChecked());
 		screen.btnConfirm.onClick.Invoke();
-		Assert.Equal(I2.Loc.ScriptLocalization.Get("ContentChoose/Tip/AtLeastOneSection"), MapScene.Tip);
+		Assert.Equal(Term("ContentChoose/Tip/AtLeastOneSection"), MapScene.Tip);
 		Assert.Empty(World.ByName("alice").DoingSections);
 	}
 }
