@@ -26,8 +26,8 @@ public class CourseItem : MonoBehaviour {
 			// Listeners are removed first, so calling SetCourse again adds no duplicate clicks.
 			btnCourse.onClick.RemoveAllListeners ();
 			btnCourse.onClick.AddListener(() => {	
-					courseModal.SetCourse(_course, this.courseImage.sprite);
 					courseModal.ShowPanel();
+					courseModal.SetCourse(_course, this.courseImage.sprite);
 			});
 		}
 	}

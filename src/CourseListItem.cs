@@ -40,8 +40,8 @@ public class CourseListItem : MonoBehaviour {
             // Listeners are added and never removed, so calling SetCourse again on the same item
             // adds another click handler.
             btnSwitch.onClick.AddListener (() => {
-                courseModal.SetCourse (_course, imgCourseImage.sprite);
                 courseModal.ShowPanel ();
+                courseModal.SetCourse (_course, imgCourseImage.sprite);
             });
         }
 

@@ -167,6 +167,7 @@ public class CourseManager : Singleton<CourseManager>
 		.Catch(err => 
 		{
 			Singleton<ModalFactory>.Instance.ShowTip(err.Message);
+			throw err;
 		});
 	}
 
@@ -181,6 +182,7 @@ public class CourseManager : Singleton<CourseManager>
 		.Catch(err => 
 		{
 			Singleton<ModalFactory>.Instance.ShowTip(err.Message);
+			throw err;
 		});
 	}
 

@@ -56,7 +56,7 @@ public class MapSceneManager : Singleton<MapSceneManager> {
 		if (mapSceneState == MapSceneState.NOT_READY) {
 			return Promise.Resolved ();
 		}
-		mapSceneState = MapSceneState.NOT_READY;
+		if (mapSceneState != MapSceneState.RELOADING) mapSceneState = MapSceneState.NOT_READY;
 
 		// Scheduled tasks are killed first so no refresh job runs against the map being destroyed.
 		_scheduledTaskManager.KillAllScheduledTasks ();
@@ -112,6 +112,7 @@ public class MapSceneManager : Singleton<MapSceneManager> {
 
 		tasks = new List<DaltetoTask> ();
 		tasks.Add(taskUnordered);
+		tasks.Add(new DaltetoTask(() => { Singleton<PropsManager>.Instance.UpdateShopItemLocale(); return Promise.Resolved(); }));
 		tasks.Add(TasksMap.InitMap ());
 		tasks.Add(TasksMap.RefreshMap ());
 		tasks.Add(startScheduledTasks());

@@ -69,9 +69,10 @@ public class NotificationCenter : Singleton<NotificationCenter> {
         setReceiveServerPushEnable (false);
 
         //設定 Token 收到的事件
+        // Removed first, so each sign-in leaves one handler of each on the manager.
+        notifyManager.OnSendRegistrationId -= onRegistrationIdReceived;
         notifyManager.OnSendRegistrationId += onRegistrationIdReceived;
-        // Each call adds the handlers again, so calling InitWhenUserChange more than once makes
-        // every event run the handler several times.
+        notifyManager.OnNotificationsReceived -= onNotificationsReceived;
         notifyManager.OnNotificationsReceived += onNotificationsReceived;
     }
 

@@ -309,8 +309,8 @@ public class QuestionView : MonoBehaviour
 
     /// <summary>
     /// Runs one timer tick: shows remainSeconds as mm:ss, then subtracts one. Example: 125.0 gives
-    /// m=2, s=5, shown as "02:05". Once the value drops below 0, the display shows "00:00" and the
-    /// wrong-answer animation plays without a submit.
+    /// m=2, s=5, shown as "02:05". Once the value drops below 0, the display shows "00:00" and an
+    /// empty answer is submitted as a time-out.
     /// </summary>
     IPromise UpdateRemainSeconds() {
 		return Promise.Resolved().Then(() => {
@@ -331,7 +331,7 @@ public class QuestionView : MonoBehaviour
 			if (remainSeconds < 0) {
 				textTimeRemain.text = "00:00";
                 isTimesup = true;
-				PlayIncorrectAnimation();
+				SubmitAnswer(new string[0], true);
 			} else {
 				textTimeRemain.text = mStr + ":" + sStr;
 			}
@@ -511,7 +511,7 @@ public class QuestionView : MonoBehaviour
     }
 
     /// <summary>
-    /// After a timeout no attack result is fetched, so the dashboard shows 0 damage and 0 money. A
+    /// After a timeout the attack result is not read, so the dashboard shows 0 damage and 0 money. A
     /// prop is shown only for a correct answer that also has has_props.
     /// </summary>
     void ShowResultDashBoard()

@@ -145,7 +145,7 @@ public class RemoteServerConfig : Singleton<RemoteServerConfig>
 
 			for (int n = 0; n < parameters.Count; n++)
 			{
-				parameterArray[n] = parameters[n].ToString();
+				parameterArray[n] = parameters[n].Value;
 			}
 
 			remoteAction.parameters = parameterArray;

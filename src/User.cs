@@ -15,7 +15,7 @@ public class User : ORMModel<User>
   }
 
   private Gamecharacter _gc;
-  private static string regxPattrenAZ09 = "[A-Za-z0-9]";
+  private static string regxPattrenAZ09 = "^[A-Za-z0-9]+$";
 	
   [PrimaryKey]
   public int id { get; set; }
@@ -108,8 +108,6 @@ public class User : ORMModel<User>
       return I2.Loc.ScriptLocalization.Get("SignUp/Tip/PwdNotEqual", false);
     }
 
-    // Regex.IsMatch succeeds if any single character is a letter or digit, so "ab!@" passes; the
-    // whole string is not required to match.
     if(!MatchAZ09(username))
     {
       return I2.Loc.ScriptLocalization.Get("SignUp/Tip/UsernameAZ09", false);

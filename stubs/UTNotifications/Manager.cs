@@ -1,7 +1,8 @@
 // Stand-in for UTNotifications (local and push notifications plugin): nothing reaches the device. Scheduled and
 // posted notifications are kept in Scheduled / Posted (Cancel/Hide clear them); the first Initialize sends
-// RegistrationId (if set) to OnSendRegistrationId through EngineLoop.Post; a test delivers a push with
+// RegistrationId (if set) to OnSendRegistrationId on a frame RegistrationSeconds later; a test delivers a push with
 // RaiseNotificationsReceived.
+using System;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -33,6 +34,8 @@ namespace UTNotifications
 		public static Manager Instance { get; private set; } = new Manager();
 		public static string RegistrationId = "test-registration-id";
 		public const string ProviderName = "FCM";
+		// The round trip to the push service: the id comes back this long after the first Initialize.
+		public const float RegistrationSeconds = 3f;
 
 		public event OnSendRegistrationIdHandler OnSendRegistrationId;
 		public event OnNotificationsReceivedHandler OnNotificationsReceived;
@@ -54,9 +57,13 @@ namespace UTNotifications
 			WillHandleReceivedNotifications = willHandleReceivedNotifications;
 			if (!initialized && RegistrationId != null) {
 				string id = RegistrationId;
-				EngineLoop.Post(() => {
-					if (OnSendRegistrationId != null) OnSendRegistrationId(ProviderName, id);
-				});
+				float due = Time.realtimeSinceStartup + RegistrationSeconds;
+				Action send = null;
+				send = () => {
+					if (Time.realtimeSinceStartup < due) EngineLoop.Post(send);
+					else if (OnSendRegistrationId != null) OnSendRegistrationId(ProviderName, id);
+				};
+				EngineLoop.Post(send);
 			}
 			initialized = true;
 			return true;

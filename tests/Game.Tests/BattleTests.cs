@@ -161,7 +161,7 @@ public class BattleTests : GameTest
 	}
 
 	[Fact]
-	public void TimeRunningOutShowsTheWrongAnswerAndNoResult()
+	public void TimeRunningOutSubmitsAWrongAnswerAndEndsTheFight()
 	{
 		OpenMap(1002);
 		PressFight(6, 1);
@@ -169,12 +169,18 @@ public class BattleTests : GameTest
 		Assert.Equal(new[] { "O", "X" }, Question.panelAnswer.panelSelection.selections.GetComponentsInChildren<Button>().Select(b => b.GetComponentInChildren<Text>().text));
 
 		Time.timeScale = 30;
-		Assert.True(RunUntil(() => Question.textTimeRemain.text == "00:00"));
+		Assert.True(RunUntil(() => Dashboard("TextAttack").text != "", 30));
 		Assert.Equal("icon_wrong", Question.imgAniCorrectOrNot.sprite.name);
-		Assert.True(RunUntil(() => Dashboard("TextAttack").text != ""));
 		Assert.Equal("0", Dashboard("TextAttack").text);
 		Assert.Equal("0", Dashboard("TextMoney").text);
-		Assert.NotNull(Alice.Room);
+		Assert.Null(Alice.Room);
+
+		// Back on the map, its refresh brings no fight to resume.
+		Time.timeScale = 1;
+		int refreshes = Asked("/api/map/refresh");
+		Question.btnResultExit.onClick.Invoke();
+		Assert.True(RunUntil(() => ScenesController.currentScreenName == "HexagonMap" && Question == null && Asked("/api/map/refresh") > refreshes));
+		Assert.False(RunUntil(() => ScenesController.currentScreenName == "AnswerQuestion", 2));
 	}
 
 	[Fact]

@@ -18,16 +18,24 @@ public class CourseTests : GameTest
 		});
 	}
 
-	// From the menu to the lobby (the button shows once the course lists are in, off the integrated course).
+	// From the menu to the lobby (the button shows once the course lists are in, off the integrated course), until
+	// it has settled: the course modal hidden, then the loading modal.
 	static CourseLobby OpenLobby()
 	{
 		MainMenu menu = Object.FindObjectOfType<MainMenu>();
 		Assert.True(RunUntil(() => menu.btnCourseLobby.gameObject.activeSelf));
 		menu.btnCourseLobby.onClick.Invoke();
 		CourseLobby lobby = null;
-		Assert.True(RunUntil(() => (lobby = Object.FindObjectOfType<CourseLobby>()) != null));
-		EngineLoop.Step();
+		Assert.True(RunUntil(() => (lobby = Object.FindObjectOfType<CourseLobby>()) != null
+			&& !lobby.courseModal.gameObject.activeSelf && !Modal("ModalLoading").modalPanelObject.activeSelf));
 		return lobby;
+	}
+
+	static CourseModal PressHotCourse(CourseLobby lobby, int row)
+	{
+		lobby.hotCourses.transform.GetChild(row).GetComponent<CourseItem>().btnCourse.onClick.Invoke();
+		Assert.True(lobby.courseModal.gameObject.activeSelf);
+		return lobby.courseModal;
 	}
 
 	[Theory]
@@ -43,9 +51,10 @@ public class CourseTests : GameTest
 		Assert.True(MapScene.Open());
 		CourseLobby lobby = OpenLobby();
 		// The hot row, newest first: Math 101, then the integrated course.
-		lobby.hotCourses.transform.GetChild(0).GetComponent<CourseItem>().btnCourse.onClick.Invoke();
-		Assert.Equal("Math 101", lobby.courseModal.txtCourseName.text);
-		lobby.courseModal.btnConfirm.onClick.Invoke();
+		CourseModal modal = PressHotCourse(lobby, 0);
+		Assert.Equal("Math 101", modal.txtCourseName.text);
+		Assert.Equal(Term(enrolled ? "Course/SwitchCourse" : "Course/EnrollCourse"), modal.btnConfirm.GetComponentInChildren<Text>().text);
+		modal.btnConfirm.onClick.Invoke();
 		Assert.True(RunUntil(() => MapScene.Loaded && CourseManager.Instance.CurrentCourse()?.course_code == "MATH101", 30));
 		Assert.Equal(2, alice.User.current_course_id);
 		Assert.Contains(request, World.Requests);
@@ -54,5 +63,25 @@ public class CourseTests : GameTest
 		lobby.currentCourse.btnCourse.onClick.Invoke();
 		Assert.Equal("Math 101", lobby.courseModal.txtCourseName.text);
 		Assert.False(lobby.courseModal.btnConfirm.gameObject.activeSelf);
+	}
+
+	// The server no longer knows the course: its error stays on show, no reload follows, the course is unchanged.
+	[Fact]
+	public void ARefusedEnrolmentShowsTheErrorAndKeepsTheCourse()
+	{
+		var alice = World.ByName("alice");
+		alice.User.current_course_id = alice.Gc.course_id = 3;
+		alice.Courses = new List<int> { 3 };
+		RegisterLobby();
+		MapScene.Register(1);
+		Assert.True(MapScene.Open());
+		CourseModal modal = PressHotCourse(OpenLobby(), 0);
+		World.Courses.RemoveAt(1);
+		int signIns = Asked("/api/sign_in");
+		modal.btnConfirm.onClick.Invoke();
+		Assert.True(RunUntil(() => MapScene.Tip == "COURSE_NOT_FOUND"));
+		Assert.False(RunUntil(() => MapScene.Tip != "COURSE_NOT_FOUND" || Asked("/api/sign_in") > signIns, 2));
+		Assert.Equal(3, alice.User.current_course_id);
+		Assert.Equal("SCI101", CourseManager.Instance.CurrentCourse().course_code);
 	}
 }

@@ -21,7 +21,6 @@ public abstract class GameTest : IDisposable
 		Server = GameServer.Start(port);
 		World = GameServer.Current;
 		Environment.SetEnvironmentVariable(GameServerAddress.Setting, "http://127.0.0.1:" + port);
-		if (!warm) WarmUp("http://127.0.0.1:" + port);
 		Environment.SetEnvironmentVariable("GAME_DATA_PATH", Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N")));
 		Restart();
 	}
@@ -33,18 +32,6 @@ public abstract class GameTest : IDisposable
 	{
 		ResetGameStatics();
 		EngineLoop.Reset();
-	}
-
-	// The first requests of a process wait for the server's code to compile; the map's loading fires more at
-	// once than RequestManager lets wait, so the server answers once before the first test.
-	static bool warm;
-
-	static void WarmUp(string url)
-	{
-		using var client = new System.Net.Http.HttpClient();
-		client.GetStringAsync(url + "/UnityApp/config.json").Wait();
-		client.PostAsync(url + "/api/sign_in", new System.Net.Http.FormUrlEncodedContent(new Dictionary<string, string> { ["account"] = "alice", ["password"] = "secret" })).Wait();
-		warm = true;
 	}
 
 	public void Dispose()
@@ -82,6 +69,8 @@ public abstract class GameTest : IDisposable
 	}
 
 	protected static Modal Modal(string name) { return Array.Find(ModalFactory.Instance.modals, m => m.name == name); }
+
+	protected int Asked(string path) { lock (World.Requests) return World.Requests.Count(p => p == path); }
 
 	protected static string Term(string key) { return I2.Loc.ScriptLocalization.Get(key); }
 

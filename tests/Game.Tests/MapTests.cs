@@ -46,10 +46,11 @@ public class MapTests : GameTest
 		Assert.Equal(2, ORMModel<Gamecharacter>.All().Single().character_id);
 	}
 
+	// On the Global build, whose map loading starts the most requests at once.
 	[Fact]
 	public void TheMapLoadsItsDataAndTheHexagonsInView()
 	{
-		MapScene.Register();
+		MapScene.Register(1);
 		Assert.True(MapScene.Open());
 		Assert.Equal(4, ORMModel<Terrain>.All().Count);
 		Assert.Equal(9, ORMModel<Monster>.All().Count);

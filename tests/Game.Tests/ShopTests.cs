@@ -125,6 +125,7 @@ public class ShopTests : GameTest
 		ShopScreen shop = ShopScene.Open();
 		Assert.Equal("500", shop.txtMoney.text);
 		Assert.Equal(new[] { "100", "200", "300", "50", "100", "200", "50", "100", "200" }, ShopScene.Prices(shop));
+		Assert.Equal("Sprout", shop.shopPanel.swipePage.GetCurrentPage().GetComponent<ShopItemPage>().items[0].txtName.text);
 
 		shop.toggleMonster.isOn = true;
 		Assert.True(RunUntil(() => ShopScene.Idle(shop) && ShopScene.Prices(shop).Length == 3, 5f));

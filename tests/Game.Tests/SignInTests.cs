@@ -126,8 +126,8 @@ public class SignInTests : AccountTest
 	[InlineData("abc", "password1", "password1", "SignUp/Tip/Username4To15")]
 	[InlineData("abcd", "pass1", "pass1", "SignUp/Tip/Pwd8To128")]
 	[InlineData("abcd", "password1", "password2", "SignUp/Tip/PwdNotEqual")]
-	[InlineData("!!!!", "password1", "password1", "SignUp/Tip/UsernameAZ09")]
-	[InlineData("abcd", "!!!!!!!!", "!!!!!!!!", "SignUp/Tip/PwdAZ09")]
+	[InlineData("Jay-Bird!", "password1", "password1", "SignUp/Tip/UsernameAZ09")]
+	[InlineData("abcd", "Hay bale 2026!", "Hay bale 2026!", "SignUp/Tip/PwdAZ09")]
 	[InlineData("alice", "password1", "password1", "SignIn/Tip/AccountTaken")]
 	public void SignUpShowsEachRule(string account, string password, string again, string tip)
 	{

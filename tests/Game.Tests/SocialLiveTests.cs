@@ -18,8 +18,6 @@ public partial class SocialTests
 		EngineLoop.Broadcast("OnApplicationPause", true);
 		Assert.Equal(new[] { 3, 7, 15, 30 }, manager.Scheduled.Select(n => n.triggerInSeconds / 86400));
 		Assert.Equal("Your lands need you. Come back!", manager.Scheduled[0].text);
-		manager.RaiseNotificationsReceived(new[] { new UTNotifications.ReceivedNotification("News", "A new class opened.", 1, null) });
-		Assert.Equal("A new class opened.", Assert.Single(manager.Posted).text);
 		EngineLoop.Broadcast("OnApplicationPause", false);
 		Assert.Empty(manager.Scheduled);
 
@@ -28,6 +26,12 @@ public partial class SocialTests
 		RunUntil(() => false, 0.2f);
 		EngineLoop.Broadcast("OnApplicationPause", true);
 		Assert.Equal(new[] { 1, 3, 7 }, manager.Scheduled.Select(n => n.triggerInSeconds / 86400));
+		EngineLoop.Broadcast("OnApplicationPause", false);
+
+		// Signed in again, a push is posted once.
+		SignIn();
+		manager.RaiseNotificationsReceived(new[] { new UTNotifications.ReceivedNotification("News", "A new class opened.", 1, null) });
+		Assert.Equal("A new class opened.", Assert.Single(manager.Posted).text);
 	}
 
 	// A second player's connection to the server's socket, registered as gcId.
@@ -85,7 +89,13 @@ public partial class SocialTests
 
 		Assert.True(After("refreshMap", "{}", "/api/map/refresh"));
 		Assert.True(After("afterAttack", "{\"attackerName\":\"Rival\"}", "/api/map/refresh"));
-		Assert.True(After("reloadPage", "{}", "/api/sign_in"));
+		// Two reloads asked for in a row: one runs (one sign-in), its loading screen tells of the change of course.
+		int signIns = Asked("/api/sign_in");
+		World.Send("reloadPage", JsonNode.Parse("{}"), new[] { alice });
+		World.Send("reloadPage", JsonNode.Parse("{}"), new[] { alice });
+		Assert.True(RunUntil(() => Modal("ModalLoadingProgress")?.GetComponent<LoadingProgress>().descriptionText.text == Term("DaltetoTask/Loading/ChangeCourse")));
 		Assert.True(RunUntil(() => MapScene.Loaded, 30f));
+		Assert.False(RunUntil(() => !MapScene.Loaded || MapScene.Tip != "", 2));
+		Assert.Equal(signIns + 1, Asked("/api/sign_in"));
 	}
 }

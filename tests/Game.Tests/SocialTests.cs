@@ -106,8 +106,6 @@ public partial class SocialTests : GameTest
 		Assert.True(RunUntil(() => Hidden(panel) != open));
 	}
 
-	int Asked(string path) { lock (World.Requests) return World.Requests.Count(p => p == path); }
-
 	[Fact]
 	public void MissionsStartQuitAndFinishOncePerPressAfterReopening()
 	{

@@ -94,13 +94,16 @@ public class StartTests : AccountTest
 	}
 
 	[Fact]
-	public void RemoteSignOutActionForgetsTheStoredUser()
+	public void RemoteActionsRunWithTheirParameters()
 	{
 		StoreUser("alice", "secret");
 		World.Config["remote_actions"] = new JsonArray(new JsonObject {
-			["class_name"] = "AccountProviderManager", ["method_mame"] = "SignOut", ["need_signin"] = false });
-		Register();
-		Assert.Equal("SignIn", Launch());
+			["class_name"] = "AccountProviderManager", ["method_mame"] = "SignOut", ["need_signin"] = false, ["order"] = 2 }, new JsonObject {
+			["class_name"] = "RemoteAction", ["method_mame"] = "Test", ["parameters"] = new JsonArray("-hello-77"), ["order"] = 1 });
+		LoadSplash();
+		Modal tip = Modal("ModalTip");
+		Assert.True(RunUntilScene("SignIn"));
+		Assert.Equal("Test Remote Action!-hello-77", tip._message.text);
 		Assert.False(PreferenceManager.HasUserDataInPref());
 	}
 }
