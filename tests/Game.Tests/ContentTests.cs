@@ -34,6 +34,18 @@ public class ContentTests : GameTest
 		return Object.FindObjectOfType<ContentChoose>();
 	}
 
+	// From the hint to choosing, down through the publisher and the subject to the volume's sections.
+	static ContentChoose OpenVolume(string volume)
+	{
+		ContentChoose screen = OpenContentChoose();
+		Assert.True(RunUntil(() => screen.hintModal.activeSelf));
+		screen.btnChooseContent.onClick.Invoke();
+		Press(screen.hListViewContainer, "Valderix Press");
+		Press(screen.vListViewContainer, "Math");
+		Press(screen.vListViewContainer, volume);
+		return screen;
+	}
+
 	static void Press(Transform list, string text)
 	{
 		Assert.True(RunUntil(() => list.GetComponentsInChildren<Text>().Any(t => t.text == text)));
@@ -44,12 +56,7 @@ public class ContentTests : GameTest
 	[Fact]
 	public void ChosenSectionsAreSavedAndListed()
 	{
-		ContentChoose screen = OpenContentChoose();
-		Assert.True(RunUntil(() => screen.hintModal.activeSelf));
-		screen.btnChooseContent.onClick.Invoke();
-		Press(screen.hListViewContainer, "Valderix Press");
-		Press(screen.vListViewContainer, "Math");
-		Press(screen.vListViewContainer, "Math Volume 1");
+		ContentChoose screen = OpenVolume("Math Volume 1");
 		Press(screen.vListViewContainer, "Numbers");
 		Assert.True(screen.btnSelectAll.gameObject.activeSelf);
 		screen.btnSelectAll.onClick.Invoke();
@@ -74,12 +81,7 @@ public class ContentTests : GameTest
 		for (int i = 1; i <= 21; i++) units.Add(new JsonArray(2000 + i, "Unit " + i, i, new JsonArray(), 101));
 		World.Seed["publishers"][0][2][0][2].AsArray().Add(new JsonArray(101, "Math Volume 2", 2016, 2, 0, 0, units));
 		string overLimit = Term("ContentChoose/Tip/OverLimitMaxSection");
-		ContentChoose screen = OpenContentChoose();
-		Assert.True(RunUntil(() => screen.hintModal.activeSelf));
-		screen.btnChooseContent.onClick.Invoke();
-		Press(screen.hListViewContainer, "Valderix Press");
-		Press(screen.vListViewContainer, "Math");
-		Press(screen.vListViewContainer, "Math Volume 2");
+		ContentChoose screen = OpenVolume("Math Volume 2");
 		screen.btnSelectAll.onClick.Invoke();
 		Assert.Equal(overLimit, MapScene.Tip);
 		Assert.Equal(20, screen.vListViewContainer.GetComponentsInChildren<Section>().Count(s => s.GetChecked()));
