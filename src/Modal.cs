@@ -28,6 +28,8 @@ public class Modal : MonoBehaviour
 
     private Queue<string> _messageQueue = new Queue<string>();
 
+    private bool _isClosing;
+
     void Start ()
     {
     }
@@ -251,15 +253,17 @@ public class Modal : MonoBehaviour
             _btnNegtive.gameObject.SetActive(true);
         }
         modalPanelObject.SetActive(true);
+        _isClosing = false;
     }
 
     /// <summary>
-    /// Deactivation is delayed 0.1 s, so a show call within that window is hidden afterwards.
+    /// Deactivation is delayed 0.1 s; a show call within that window cancels it.
     /// </summary>
     private void CloseModal()
     {
+        _isClosing = true;
         Singleton<TimerUtil>.Instance.WaitFor(0.1f).Then(() => {
-            modalPanelObject.SetActive(false);
+            if (_isClosing) modalPanelObject.SetActive(false);
         } );
 
     }

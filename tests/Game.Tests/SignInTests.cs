@@ -92,6 +92,20 @@ public class SignInTests : AccountTest
 		Assert.Equal("", PreferenceManager.AccessToken);
 	}
 
+	// OK closes the tip a moment later; a tip shown again in that moment stays on show.
+	[Fact]
+	public void ATipShownRightAfterOkStaysOnShow()
+	{
+		SignIn screen = Open<SignIn>("SignIn");
+		screen.btnSignIn.onClick.Invoke();
+		Modal tip = Modal("ModalTip");
+		tip._btnPositive.onClick.Invoke();
+		screen.btnSignIn.onClick.Invoke();
+		RunUntil(() => false, 0.5f);
+		Assert.True(tip.modalPanelObject.activeSelf);
+		Assert.Equal(Term("SignIn/Tip/FieldEmpty"), Tip);
+	}
+
 	[Theory]
 	[InlineData(1, "btnFBLogin", "facebook_")]
 	[InlineData(1, "btnGoogleLogin", "google_")]
