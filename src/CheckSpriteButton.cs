@@ -11,9 +11,12 @@ public class CheckSpriteButton : CheckButton {
 
     private SpriteState _origSpriteState;
 
+    private Sprite _origSprite;
+
     protected override void onInitialize() {
-        // Captured once so Uncheck can restore the original highlighted sprite.
+        // Captured once so Uncheck can restore the original image and highlighted sprites.
         _origSpriteState = spriteState;
+        _origSprite = image.sprite;
     }
 
     protected override void onCheck() {
@@ -21,9 +24,8 @@ public class CheckSpriteButton : CheckButton {
     }
 
     protected override void onUncheck() {
-        // Keeps the current image sprite, so only the highlight and pressed sprites go back to the
-        // originals.
-        setButtonSprite(image.sprite, _origSpriteState.highlightedSprite);
+        // The image, highlight and pressed sprites go back to the originals.
+        setButtonSprite(_origSprite, _origSpriteState.highlightedSprite);
     }
 
     private void setButtonSprite(Sprite sprite, Sprite highlightedSprite = null) {

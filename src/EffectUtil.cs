@@ -114,15 +114,14 @@ public class EffectUtil : Singleton<EffectUtil>
 	}
 
     /// <summary>
-    /// Each half gets durationSecond / 0.5f, which is twice the given time, so a 0.2 second bounce
-    /// runs 0.4 out and 0.4 back.
+    /// Each half gets half the given time, so a 0.2 second bounce runs 0.1 out and 0.1 back.
     /// </summary>
     public IPromise Bounce(GameObject go, float durationSecond, bool isBounceUp)
     {
         float midScale = isBounceUp ? EXPAND_SCALE : SHRINK_SCALE;
 
-        return ChangeScale(go, Vector3.one, new Vector3(midScale, midScale, midScale), durationSecond / 0.5f).Then(() => {
-            return ChangeScale(go, new Vector3(midScale, midScale, midScale), Vector3.one, durationSecond / 0.5f);
+        return ChangeScale(go, Vector3.one, new Vector3(midScale, midScale, midScale), durationSecond * 0.5f).Then(() => {
+            return ChangeScale(go, new Vector3(midScale, midScale, midScale), Vector3.one, durationSecond * 0.5f);
         });
     }
 

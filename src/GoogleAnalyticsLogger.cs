@@ -69,7 +69,7 @@ public class GoogleAnalyticsLogger : MonoBehaviour, IAnalyticsLogger {
     private void checkEnable() {
         if (IsEnabled()) {
             this.gameObject.SetActive(true);
-            googleAnalyticsV3.enabled = true;
+            if (googleAnalyticsV3 != null) googleAnalyticsV3.enabled = true;
         }
     }
 

@@ -44,8 +44,6 @@ public class ItemInfoBase : MonoBehaviour {
     }
 
     public virtual void Hide() {
-        // Calls Show first so a subclass's show logic runs before the object is deactivated.
-        Show();
         gameObject.SetActive(false);
     }
 

@@ -19,6 +19,7 @@ public class ListViewLayout : ListView
         foreach (GameObject item in items) {
             GameObject.Destroy (item);
         }
+        items.Clear ();
 
         NGUITools.DestroyChildren (this.transform);
     }

@@ -18,6 +18,7 @@ public class ListViewSimple : ListView
         foreach (GameObject item in items) {
             GameObject.Destroy (item);
         }
+        items.Clear ();
 
         // Restores the offsets saved in InitProperties, so ClearList must run after it.
         _listviewRect.offsetMin = new Vector2 (_listviewRect.offsetMin.x, _listviewInitBottom);

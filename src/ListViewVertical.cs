@@ -124,8 +124,8 @@ public class ListViewVertical : ListView
         if (_currentItemCount > itemMaxCount) {
             float defaultBG = 0;
             if (_isTwoColumn) {
-                // Rows used (count/2 + 1) minus rows one page holds gives the extra height needed.
-                defaultBG = (_currentItemCount / 2 + 1) * listItemRect.rect.height - (_itemCountPerPage * listItemRect.rect.height);
+                // Rows used ((count + 1)/2) minus rows one page holds gives the extra height needed.
+                defaultBG = ((_currentItemCount + 1) / 2) * listItemRect.rect.height - (_itemCountPerPage * listItemRect.rect.height);
             } else {
                 defaultBG = (_currentItemCount) * listItemRect.rect.height - (_itemCountPerPage * listItemRect.rect.height);
             }

@@ -33,6 +33,7 @@ public class ScrollableText : MonoBehaviour {
 
     public void SetContentText(string text) {
         txtContent.text = text;
+        Initialize();
         calculateContentSize();
     }
 

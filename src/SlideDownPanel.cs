@@ -36,12 +36,12 @@ public abstract class SlideDownPanel : MonoBehaviour
 
     public void Show()
     {
-        // Each call waits 0.2s and calls itself again while the panel is hidden, so panelSlideIn
-        // runs only once the panel shows as not hidden.
+        // Each call waits 0.2s and calls itself again while a slide runs, so panelSlideIn runs
+        // only once the panel rests hidden.
         Singleton<TimerUtil>.Instance.WaitFor (0.2f).Then (() => {
-            if (_isPanelHidden) {
+            if (_isSliding) {
                 Show();
-            } else {
+            } else if (_isPanelHidden) {
                 panelSlideIn ();
             }
         });
@@ -49,11 +49,11 @@ public abstract class SlideDownPanel : MonoBehaviour
 
     public void Hide()
     {
-        // Like Show, this retries every 0.2s while _isPanelHidden is true.
+        // Like Show, this retries every 0.2s while a slide runs, then slides out a shown panel.
         Singleton<TimerUtil>.Instance.WaitFor (0.2f).Then (() => {
-            if (_isPanelHidden) {
+            if (_isSliding) {
                 Hide();
-            } else {
+            } else if (!_isPanelHidden) {
                 panelSlideOut ();
             }
         });

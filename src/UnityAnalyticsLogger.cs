@@ -51,6 +51,10 @@ public class UnityAnalyticsLogger : MonoBehaviour, IAnalyticsLogger {
 		if (!_isInitialized) {
 			Initialize();
 		}
+		// Initialize sets the flag only in production builds, so other builds send nothing.
+		if (!_isInitialized) {
+			return;
+		}
 		string eventName = SCREEN_EVENT_NAME;
 		var properties = new Dictionary<string, object>() {
 			{ SCREEN_TITLE, title }
@@ -61,6 +65,9 @@ public class UnityAnalyticsLogger : MonoBehaviour, IAnalyticsLogger {
 	public void LogEvent(string category, string action, string label, long value) {
 		if (!_isInitialized) {
 			Initialize();
+		}
+		if (!_isInitialized) {
+			return;
 		}
 
 		var properties = new Dictionary<string, object>() {
@@ -83,6 +90,9 @@ public class UnityAnalyticsLogger : MonoBehaviour, IAnalyticsLogger {
 	public void LogTiming(string category, long interval, string name, string label) {
 		if (!_isInitialized) {
 			Initialize();
+		}
+		if (!_isInitialized) {
+			return;
 		}
 
 		var properties = new Dictionary<string, object>() {

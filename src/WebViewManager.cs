@@ -152,13 +152,14 @@ public class WebViewManager : Singleton<WebViewManager>
             return;
         }
 
-        // Each InitWebView call adds the default handler again, so reinitialising the same view
-        // makes it run more than once.
+        // Each handler is removed before it is added, so reinitialising the same view runs it once.
+        _webViewObject.OnLoadComplete -= OnLoadCompleteDefault;
         _webViewObject.OnLoadComplete += OnLoadCompleteDefault;
         if (onLoadComplete == null)
         {
             return;
         }
+        _webViewObject.OnLoadComplete -= onLoadComplete;
         _webViewObject.OnLoadComplete += onLoadComplete;
     }
 
