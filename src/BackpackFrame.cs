@@ -93,7 +93,7 @@ public class BackpackFrame : MonoBehaviour
 
     public void ShowItemFrame()
     {
-        if (_isItemFrameShowing)
+        if (_isItemFrameShowing || _isItemFrameToggling)
         {
             return;
         }
@@ -124,7 +124,7 @@ public class BackpackFrame : MonoBehaviour
 
     public void HideItemFrame()
     {
-        if (!_isItemFrameShowing)
+        if (!_isItemFrameShowing || _isItemFrameToggling)
         {
             return;
         }

@@ -228,6 +228,23 @@ public class ShopTests : GameTest
 	}
 
 	[Fact]
+	public void BackPressedWhileTheBackpackOpensIsIgnoredAndTheNextBackHidesIt()
+	{
+		ShopScene.OpenMap();
+		RunUntil(() => !InputManager.Instance.isBypassAllEvent, 5f);
+		InputManager.Instance.oneTapGesture.RaiseTap(Camera.main.WorldToScreenPoint((Vector3)new HexCoord(4, 0).ToPix()));
+		Assert.True(RunUntil(() => HexagonSelectManager.Instance.selectedHexagon?.hexInfo != null, 5f));
+		BackpackFrame frame = HexagonInfoPanel.Instance.backpackPanel.backpackFrame;
+		Vector3 hidden = frame.transform.position;
+		HexagonInfoPanel.Instance.btnBackpack.onClick.Invoke();
+		frame.btnBack.onClick.Invoke();
+		RunUntil(() => false, 0.5f);
+		Assert.NotEqual(hidden, frame.transform.position);
+		frame.btnBack.onClick.Invoke();
+		Assert.True(RunUntil(() => frame.transform.position == hidden, 2f));
+	}
+
+	[Fact]
 	public void PlacingFertilizerOnOwnLandHealsIt()
 	{
 		World.Map[(4, 0)].Hp = 40;
