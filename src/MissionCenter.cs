@@ -91,15 +91,18 @@ public class MissionCenter : Singleton<MissionCenter>
 
 	private IPromise sendMissionAction(ValderixRequest req)
 	{
-		// The loading modal is hidden only on success; a failed request leaves it showing.
+		// The loading modal is hidden on success and on failure; a failure still rejects the
+		// returned promise.
 		Singleton<ModalFactory>.Instance.ShowLoadingModal(ModalFactory.HasBackground.No, string.Empty);
 		return Singleton<RequestManager>.Instance.DoQuery(req).Then(response => {
-			// The list refresh is not awaited, so the returned promise can resolve before the
-			// mission list is updated.
-			RefreshMissionList();
+			// The returned promise resolves once the mission list is refreshed.
+			IPromise refresh = RefreshMissionList();
 			Singleton<PublisherDataManager>.Instance.ForceRefreshAll();
 			Singleton<ModalFactory>.Instance.HideLoadingModal();
-			return Promise.Resolved();
+			return refresh;
+		}).Catch(err => {
+			Singleton<ModalFactory>.Instance.HideLoadingModal();
+			throw err;
 		});
 	}
 

@@ -45,7 +45,7 @@ public class MissionPanel : SlideDownPanel {
     }
 
     /// <summary>
-    /// The loading modal is hidden only in the success branch of the refresh.
+    /// The loading modal is hidden after the refresh; a failed refresh shows its error.
     /// </summary>
     private void refreshMission() {
         Singleton<ModalFactory>.Instance.ShowLoadingModal(ModalFactory.HasBackground.No);
@@ -54,6 +54,10 @@ public class MissionPanel : SlideDownPanel {
                 hintNoMission.gameObject.SetActive(Singleton<MissionCenter>.Instance.IsNoMission());
                 addMiisionToListView();
                 Singleton<ModalFactory>.Instance.HideLoadingModal();
+            })
+            .Catch(err => {
+                Singleton<ModalFactory>.Instance.HideLoadingModal();
+                Singleton<ModalFactory>.Instance.ShowMessage(err.Message);
             });
     }
 

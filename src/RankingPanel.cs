@@ -372,7 +372,7 @@ public class RankingPanel : SlideDownPanel
 	protected override void onPanelSlidedIn()
 	{
 		// The work is put into a resolved promise, so the loading modal is hidden only after the
-		// lists are built; an exception thrown while building leaves the modal showing.
+		// lists are built; an exception thrown while building hides it and shows the error.
 		RSG.Promise.Resolved().Then(delegate
 		{
 			this.createRankingViews();
@@ -384,6 +384,10 @@ public class RankingPanel : SlideDownPanel
 		}).Then(delegate
 		{
 			Singleton<ModalFactory>.Instance.HideLoadingModal();
+		}).Catch(delegate(Exception err)
+		{
+			Singleton<ModalFactory>.Instance.HideLoadingModal();
+			Singleton<ModalFactory>.Instance.ShowMessage(err.Message);
 		});
 	}
 

@@ -58,12 +58,15 @@ public class UserInfoPanel : SlideDownPanel {
 
     /// <summary>
     /// The loading modal opened here is hidden by GetClassesFromServer once the class list arrives,
-    /// so a failed request leaves it showing.
+    /// or here with the error when the request fails.
     /// </summary>
     protected override void beforePanelSlidedIn() {
         Singleton<ModalFactory>.Instance.ShowLoadingModal(ModalFactory.HasBackground.Yes, string.Empty);
         refreshGcProfile();
-        GetClassesFromServer();
+        GetClassesFromServer().Catch(err => {
+            Singleton<ModalFactory>.Instance.HideLoadingModal();
+            Singleton<ModalFactory>.Instance.ShowMessage(err.Message);
+        });
         panel.MoveToTop();
     }
 

@@ -184,6 +184,37 @@ public partial class SocialTests : GameTest
 	}
 
 	[Fact]
+	public void FailedRankingMissionAndProfileLoadsHideTheLoadingModal()
+	{
+		SignIn();
+		Prefab<MissionItem>("Prefabs/Map/Mission/MissionItem");
+		UserInfo info = BuildUserInfo();
+		MissionPanel missions = info.missionPanel;
+		bool Unblocked() => RunUntil(() => !Modal("ModalLoading").modalPanelObject.activeSelf, 3f);
+
+		// The rankings were never loaded.
+		Toggle(info.rankingPanel, info.btnRanking, true);
+		Assert.True(Unblocked());
+		Toggle(info.rankingPanel, info.rankingPanel.btnBack, false);
+
+		Toggle(missions, info.btnMission, true);
+		Assert.True(RunUntil(() => Shown<MissionItem>(missions.listView).Length == 1));
+		Shown<MissionItem>(missions.listView)[0].missionItem.onClick.Invoke();
+		RunUntil(() => false, 0.3f);
+		World.ByName("alice").Token = "expired";
+		missions.modalMissionDetail.btnConfirm.onClick.Invoke();
+		Assert.True(Unblocked());
+		Toggle(missions, missions.btnBack, false);
+		Toggle(missions, info.btnMission, true);
+		Assert.True(Unblocked());
+		Assert.Equal("NOT_SIGNED_IN", Modal("ModalMessage")._message.text);
+		Toggle(missions, missions.btnBack, false);
+
+		Toggle(info.userInfoPanel, info.btnProfile, true);
+		Assert.True(Unblocked());
+	}
+
+	[Fact]
 	public void UserInfoShowsThePlayersDataRanksAndJoinedClasses()
 	{
 		World.ByName("alice").Classes.Add(1);
