@@ -37,7 +37,7 @@ public class ModalSell : ModalShopItem
                 var count = response.DataJSONObject()["gc_monster_count"].AsInt;
                 AfterItemUpdated("Shop/SellingComplete", count, _totalPrice);
                 bagItemFrame.SetAmount(count);
-                return Singleton<UserManager>.Instance.UpdateBackpackItem(_item.id, count, _totalPrice);
+                return Promise.Resolved();
             })
             .Then(() =>
             {
