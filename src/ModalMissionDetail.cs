@@ -217,7 +217,8 @@ public class ModalMissionDetail : ModalBounce
 
 	/// <summary>
 	/// Quits the running mission and then starts this one, in that order, because the start waits
-	/// on the quit promise; the loading modal is hidden only if both succeed.
+	/// on the quit promise; the loading modal is hidden here if both succeed, and by MissionCenter
+	/// when either fails.
 	/// </summary>
 	private void giveUpBeforeStart()
 	{
