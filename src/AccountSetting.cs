@@ -147,6 +147,7 @@ public class AccountSetting : MonoBehaviour {
             toggleRegionTaiwan.isOn = true;
             Singleton<ModalFactory>.Instance.HideLoadingModal ();
             Singleton<ModalFactory>.Instance.ShowTip (err.Message);
+            throw err;
         });
     }
 }

@@ -212,8 +212,9 @@ public class ContentChoose : MonoBehaviour {
         panelPublishers.SetActive(false);
         btnChooseContent.gameObject.SetActive(true);
         btnConfirm.gameObject.SetActive(true);
-        // Each call adds another listener without removing old ones. UpdatePreviousState clears
-        // the listeners before it adds its own.
+        // The listeners are cleared first, as UpdatePreviousState does, so one click runs show
+        // mode once.
+        btnPrevious.onClick.RemoveAllListeners();
         btnPrevious.onClick.AddListener(() =>
         {
             AnalyticsManager.Instance.Log(ChooseContentEvents.ClickPrevious());
@@ -585,7 +586,6 @@ public class ContentChoose : MonoBehaviour {
             btnConfirm.onClick.RemoveAllListeners();
             btnConfirm.onClick.AddListener(() =>
             {
-                AnalyticsManager.Instance.Log(ChooseContentEvents.ClickUpdate());
                 DoSetDoingSectionId();
             });
         });

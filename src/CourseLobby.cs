@@ -111,8 +111,10 @@ public class CourseLobby : MonoBehaviour {
             myCourses.AddToList (PREFAB_PATH, course);
         }
 
-        // Update current course
+        // Update current course; none is shown when it is not among the own courses.
 
-        currentCourse.SetCourse (Singleton<CourseManager>.Instance.CurrentCourse ());
+        if (Singleton<CourseManager>.Instance.CurrentCourse () != null) {
+            currentCourse.SetCourse (Singleton<CourseManager>.Instance.CurrentCourse ());
+        }
     }
 }

@@ -45,9 +45,9 @@ public class CourseModal : MonoBehaviour {
 
         courseDescription.SetContentText (_course.description);
 
-        // Viewing the current course offers no action; otherwise the label and handler depend on
-        // enrollment.
-        if (_course.id == Singleton<CourseManager>.Instance.CurrentCourse ().id) {
+        // Viewing the current course (when it is among the own courses) offers no action;
+        // otherwise the label and handler depend on enrollment.
+        if (Singleton<CourseManager>.Instance.CurrentCourse () != null && _course.id == Singleton<CourseManager>.Instance.CurrentCourse ().id) {
             
             btnConfirm.gameObject.SetActive (false);
 
@@ -106,8 +106,8 @@ public class CourseModal : MonoBehaviour {
     private void switchCourse() {
         
         Singleton<ModalFactory>.Instance.ShowLoadingModal (ModalFactory.HasBackground.Yes);
-        // On success the map scene is reloaded so the new course takes effect; on failure only the
-        // loading modal is closed, with no message.
+        // On success the map scene is reloaded so the new course takes effect; on failure the
+        // loading modal is closed and CourseManager's tip shows the error.
         Singleton<CourseManager>.Instance.SwitchCourse(_course.id).Then(() => {
             Singleton<MapSceneManager>.Instance.ReloadScene();
             Singleton<ModalFactory>.Instance.HideLoadingModal();

@@ -3,7 +3,8 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// Base for answer panels. Only buttons tagged AnswerButton under selections count as answer slots.
+/// Base for answer panels. Only buttons tagged AnswerButton under selections count as answer slots;
+/// hidden ones only when includeInactive is set.
 /// </summary>
 public abstract class PanelAnswer : MonoBehaviour
 {
@@ -11,11 +12,11 @@ public abstract class PanelAnswer : MonoBehaviour
 
     public GameObject selections;
 
-    protected UnityEngine.UI.Button[] getSelectionButtons()
+    protected UnityEngine.UI.Button[] getSelectionButtons(bool includeInactive = false)
     {
         if (selections != null)
         {
-			return selections.GetComponentsInChildren<UnityEngine.UI.Button>().Where((UnityEngine.UI.Button btn) => btn.gameObject.CompareTag("AnswerButton")).ToArray();
+			return selections.GetComponentsInChildren<UnityEngine.UI.Button>(includeInactive).Where((UnityEngine.UI.Button btn) => btn.gameObject.CompareTag("AnswerButton")).ToArray();
         }
 
         return null;

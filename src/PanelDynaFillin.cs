@@ -17,8 +17,8 @@ public class PanelDynaFillin : PanelAnswer
         public string answerText;
     }
     /// <summary>
-    /// Keyed by the slot's label ("1", "2", and so on). Entries from a larger earlier question stay
-    /// in the map, so all keys are read by isAllAnswered and getAllAnsTexts.
+    /// Keyed by the slot's label ("1", "2", and so on). adjustAnswerBtns empties it for each
+    /// question, so isAllAnswered and getAllAnsTexts read only the current question's slots.
     /// </summary>
     private System.Collections.Generic.Dictionary<string, AnswerState> _answerStateMap = new System.Collections.Generic.Dictionary<string, AnswerState>();
 
@@ -30,7 +30,7 @@ public class PanelDynaFillin : PanelAnswer
     public Button btnLeftArrow;
 
     /// <summary>
-    /// Every call adds another set of Submit and arrow listeners, because they are never removed.
+    /// Each call replaces the panel's own Submit and arrow listeners, so a click acts once.
     /// </summary>
     public override void InitPanel(Question question)
     {
@@ -49,8 +49,9 @@ public class PanelDynaFillin : PanelAnswer
     private void adjustAnswerBtns(int answerSlotCount)
     {
         // Clears the old state before the slots are relabelled, while the buttons still belong to
-        // the previous question.
+        // the previous question; the slots of this question are then added afresh.
         this.resetAnswers();
+        this._answerStateMap.Clear();
         var ansBtns = this.getSelectionButtons();
         int ansOrder = 1;
         foreach (var ansBtn in ansBtns)
@@ -172,14 +173,17 @@ public class PanelDynaFillin : PanelAnswer
     {
         if (this.btnSubmit != null)
         {
+            this.btnSubmit.onClick.RemoveListener(onBtnSubmitClicked);
             this.btnSubmit.onClick.AddListener(onBtnSubmitClicked);
         }
         if (this.btnRightArrow != null)
         {
+            this.btnRightArrow.onClick.RemoveListener(onRightArrowClicked);
             this.btnRightArrow.onClick.AddListener(onRightArrowClicked);
         }
         if (this.btnLeftArrow != null)
         {
+            this.btnLeftArrow.onClick.RemoveListener(onLeftArrowClicked);
             this.btnLeftArrow.onClick.AddListener(onLeftArrowClicked);
         }
     }

@@ -23,7 +23,7 @@ public class PanelSelection : PanelAnswer
     /// </summary>
     private void adjustSelectionBtns(string answerType)
     {
-        var selectionBtns = this.getSelectionButtons();
+        var selectionBtns = this.getSelectionButtons(true);
         int btnOrder = 0;
         switch (answerType)
         {
@@ -31,6 +31,7 @@ public class PanelSelection : PanelAnswer
                 btnOrder = 1;
                 foreach (Button selectionBtn in selectionBtns)
                 {
+                    selectionBtn.gameObject.SetActive(true);
                     selectionBtn.GetComponentInChildren<Text>().text = btnOrder.ToString();
                     btnOrder++;
                 }
@@ -39,6 +40,7 @@ public class PanelSelection : PanelAnswer
                 btnOrder = 65; // ASCII A
                 foreach (Button selectionBtn in selectionBtns)
                 {
+                    selectionBtn.gameObject.SetActive(true);
                     selectionBtn.GetComponentInChildren<Text>().text = System.Convert.ToChar(btnOrder).ToString();
                     btnOrder++;
                 }
@@ -48,8 +50,8 @@ public class PanelSelection : PanelAnswer
                 foreach (Button selectionBtn in selectionBtns)
                 {
                     // True/false uses only the second and third buttons, shown as O and X; every
-                    // other button is hidden. They stay hidden for a later question, because
-                    // nothing here activates them again.
+                    // other button is hidden. A later number or alphabet question shows them
+                    // again.
                     if (btnOrder == 2)
                     {
                         selectionBtn.GetComponentInChildren<Text>().text = "O";

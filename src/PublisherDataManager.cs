@@ -23,6 +23,11 @@ public class PublisherDataManager : Singleton<PublisherDataManager> {
     public void ResetAll () {
         publishers.Clear ();
         allSections.Clear ();
+        // The tree's nodes are components on this GameObject; the old ones go with the lists.
+        foreach (var c in GetComponents<Publisher> ()) Destroy (c);
+        foreach (var c in GetComponents<Subject> ()) Destroy (c);
+        foreach (var c in GetComponents<BookVolume> ()) Destroy (c);
+        foreach (var c in GetComponents<Section> ()) Destroy (c);
     }
 
     public List<Publisher> AllPublishers () {
@@ -126,8 +131,8 @@ public class PublisherDataManager : Singleton<PublisherDataManager> {
 
     Section ParseSection (JSONNode sectionObj)
     {
-        // Each node is a component added to this GameObject; ResetAll clears the lists but leaves
-        // the components attached.
+        // Each node is a component added to this GameObject; ResetAll clears the lists and
+        // destroys the components.
         var section = gameObject.AddComponent<Section> ();
         // Each section is a positional array: [0] id, [1] name, [2] number, [3] sub-sections, [4]
         // book volume ID.

@@ -172,8 +172,8 @@ public class QuestionManager : Singleton<QuestionManager>
 
     #region Show Methods
     /// <summary>
-    /// Resolves only after the explanation file is written; a failed request or a failed URL fetch
-    /// leaves this promise neither resolved nor rejected.
+    /// Resolves only after the explanation file is written; a failed request rejects it, a failed
+    /// URL fetch leaves it neither resolved nor rejected.
     /// </summary>
     public Promise ShowExplanation(Question q)
     {
@@ -201,7 +201,7 @@ public class QuestionManager : Singleton<QuestionManager>
                         resolved();
                     });
                 }
-            });
+            }).Catch(rejected);
 
         });
 

@@ -214,6 +214,11 @@ public class QuestionView : MonoBehaviour
             currentPanel = PANEL_EXPLANATION;
 
             isFetchingExplanation = false;
+        })
+        .Catch((err) =>
+        {
+            isFetchingExplanation = false;
+            Singleton<ModalFactory>.Instance.ShowTip(err.Message);
         });
     }
 

@@ -237,4 +237,24 @@ public class BattleTests : GameTest
 		Assert.Contains(Term("Question/CorrectAnswer") + ": <span class='answer-text'>O</span>", page);
 		Assert.True(RunUntil(() => GameObject.Find("ExplanationBody").GetComponent<UniWebView>().IsShown));
 	}
+
+	// The server cannot give the explanation at first: its error shows, and a later press fetches it.
+	[Fact]
+	public void AFailedExplanationCanBeAskedForAgain()
+	{
+		OpenMap(1002);
+		PressFight(6, 1);
+		Assert.True(RunUntil(QuestionShown));
+		Time.timeScale = 10;
+		AnswerButton("X").onClick.Invoke();
+		Assert.True(RunUntil(() => Dashboard("TextAttack").text != ""));
+		World.Questions[1]["id"] = 0;
+		Question.btnResultExplanation.onClick.Invoke();
+		Assert.True(RunUntil(() => MapScene.Tip == "QUESTION_NOT_FOUND"));
+		Assert.False(Question.panelExplanation.activeSelf);
+
+		World.Questions[1]["id"] = 2;
+		Question.btnResultExplanation.onClick.Invoke();
+		Assert.True(RunUntil(() => Question.panelExplanation.activeSelf && UniWebView.LoadedUrls.Last().EndsWith("explanation.html")));
+	}
 }

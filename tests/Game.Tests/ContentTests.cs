@@ -98,4 +98,20 @@ public class ContentTests : GameTest
 		Assert.Equal(Term("ContentChoose/Tip/AtLeastOneSection"), MapScene.Tip);
 		Assert.Empty(World.ByName("alice").DoingSections);
 	}
+
+	// Show mode comes up at the start and on each Previous; each press of Previous still acts, and is logged, once.
+	[Fact]
+	public void PreviousFromChoosingActsOnce()
+	{
+		ContentChoose screen = OpenContentChoose();
+		Singleton<BuildConfig>.Instance.EnvironmentIndex = 2; // a production build, which logs analytics
+		Assert.True(RunUntil(() => screen.hintModal.activeSelf));
+		UnityEngine.Analytics.Analytics.Events.Clear();
+		for (int i = 0; i < 3; i++) {
+			screen.btnChooseContent.onClick.Invoke();
+			Assert.True(RunUntil(() => !screen.btnChooseContent.gameObject.activeSelf));
+			screen.btnPrevious.onClick.Invoke();
+		}
+		Assert.Equal(3, UnityEngine.Analytics.Analytics.Events.Count(e => e.Value.Values.Contains("Previous")));
+	}
 }

@@ -84,4 +84,19 @@ public class CourseTests : GameTest
 		Assert.Equal(3, alice.User.current_course_id);
 		Assert.Equal("SCI101", CourseManager.Instance.CurrentCourse().course_code);
 	}
+
+	// Her course is not among her own courses: the lobby still opens and a course's modal is still filled in.
+	[Fact]
+	public void ACurrentCourseOutsideHerOwnStillLetsHerPickOne()
+	{
+		var alice = World.ByName("alice");
+		alice.User.current_course_id = alice.Gc.course_id = 3;
+		alice.Courses = new List<int> { 2 };
+		RegisterLobby();
+		MapScene.Register(1);
+		Assert.True(MapScene.Open());
+		CourseModal modal = PressHotCourse(OpenLobby(), 0);
+		Assert.Equal("Math 101", modal.txtCourseName.text);
+		Assert.Equal(Term("Course/SwitchCourse"), modal.btnConfirm.GetComponentInChildren<Text>().text);
+	}
 }
