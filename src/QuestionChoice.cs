@@ -45,26 +45,28 @@ public class QuestionChoice : ORMModel<QuestionChoice> {
 		Dictionary<string, string> order = QuestionManager.Instance.GetCachedOrder();	
 
 		if (this.is_dynamic && order == null) {
-			// Shuffles and relabels only when no order is cached, so repeated calls for the same
-			// question keep one layout.
-			order = new Dictionary<string, string>();
-			selectionsArr = CommonUtil.ShuffleList<QuestionSelection>(selectionsArr);
-		
-			int firstPos = 0;
-			// Numeric first position means labels 1, 2, 3...; otherwise letters from 65, so A,
-			// B, C. An empty list throws on index 0.
-			bool isNumberQ = Int32.TryParse(selectionsArr[0].position, out firstPos);
-			int i = (isNumberQ) ? 1 : 65;
+			// Shuffles and relabels only when no order is cached; a cached order is applied below,
+			// so repeated calls for the same question keep one layout.
+			if (order == null) {
+				order = new Dictionary<string, string>();
+				selectionsArr = CommonUtil.ShuffleList<QuestionSelection>(selectionsArr);
+			
+				int firstPos = 0;
+				// Numeric first position means labels 1, 2, 3...; otherwise letters from 65, so A,
+				// B, C. An empty list throws on index 0.
+				bool isNumberQ = Int32.TryParse(selectionsArr[0].position, out firstPos);
+				int i = (isNumberQ) ? 1 : 65;
 
-			for (int _i = 0; _i < selectionsArr.Count; _i++) {  
-				var newPos = (isNumberQ) ? i.ToString() : Convert.ToChar(i).ToString();
+				for (int _i = 0; _i < selectionsArr.Count; _i++) {  
+					var newPos = (isNumberQ) ? i.ToString() : Convert.ToChar(i).ToString();
 
-				// The cache maps new label to original position, for example "A" to "C".
-				order.Add(newPos, selectionsArr[_i].position);
-				selectionsArr[_i].position = newPos;
-				i++;
+					// The cache maps new label to original position, for example "A" to "C".
+					order.Add(newPos, selectionsArr[_i].position);
+					selectionsArr[_i].position = newPos;
+					i++;
+				}
+				QuestionManager.Instance.SetCachedOrder(order);
 			}
-			QuestionManager.Instance.SetCachedOrder(order);
 		}
 		else {
 			// not dynamic, or already shuffled: relabel by the cached order  
