@@ -44,9 +44,9 @@ public class QuestionChoice : ORMModel<QuestionChoice> {
 		 **/ 
 		Dictionary<string, string> order = QuestionManager.Instance.GetCachedOrder();	
 
-		if (this.is_dynamic) {
-			// Shuffles and relabels only when no order is cached, so repeated calls for the same
-			// question keep one layout.
+		if (this.is_dynamic && order == null) {
+			// Shuffles and relabels only when no order is cached; a cached order is applied below,
+			// so repeated calls for the same question keep one layout.
 			if (order == null) {
 				order = new Dictionary<string, string>();
 				selectionsArr = CommonUtil.ShuffleList<QuestionSelection>(selectionsArr);
@@ -69,7 +69,7 @@ public class QuestionChoice : ORMModel<QuestionChoice> {
 			}
 		}
 		else {
-			// not dynamic, but maybe cached from somewhere  
+			// not dynamic, or already shuffled: relabel by the cached order  
 			if (order != null) {
 				for (int i = 0; i < selectionsArr.Count; i++) {
 					// A position missing from the cached order becomes null.
