@@ -91,7 +91,7 @@ public class AttackManager : Singleton<AttackManager> {
         .Then(response => {return ParseTryAttackResult(battleType, response);})
         .Then(attackResult => {return SaveAttackResult(attackResult);})
         .Then(() => {
-            if(battleType != BATTLE_TYPE.PRACTICE) {
+            if(battleType != BATTLE_TYPE.PRACTICE && tryAttackResult.Result == TryAttackResult.RESULT_OK) {
                 Singleton<WebSocketCenter>.Instance.EmitMapRefresh(x, y);
                 Singleton<WebSocketCenter>.Instance.EmitAttack(tryAttackResult.OrgOwnerGcId, x, y);
             }

@@ -240,11 +240,12 @@ public class HexagonInfoPanel : Singleton<HexagonInfoPanel>
 				{
 					// The hexagon is checked again because the refresh is asynchronous and the
 					// selection may have changed in the meantime.
-					if (_infoHexagon == null) { return; }
+					if (_infoHexagon == null) { Singleton<ModalFactory>.Instance.HideLoadingModal(); return; }
 					HexInfo hexInfo = _infoHexagon.hexInfo;
 					HexData hexData = _infoHexagon.hexData;
 					if (hexInfo == null || hexData == null)
 					{
+						Singleton<ModalFactory>.Instance.HideLoadingModal();
 						return;
 					}
 					int hexagonX = Convert.ToInt32(_infoHexagon.hexCoord.hx);

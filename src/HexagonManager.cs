@@ -404,7 +404,7 @@ public class HexagonManager : Singleton<HexagonManager> {
 
         _allBlocks.Clear();
         _allHexagonsByGcId.Clear();
-        _allHexagonsByGcId.Clear();
+        _allHexagonsByXY.Clear();
     }
 
     private void emitOnHexagonsUpdated() {

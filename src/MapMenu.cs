@@ -107,11 +107,11 @@ public class MapMenu : Singleton<MapMenu> {
 		}
 		if (btnBackToMyLand != null) {
 			btnBackToMyLand.onClick.AddListener(() => {
-				// This check only guards the analytics log; the camera move below still reads
-				// mapSetting.centerCell.
-				if (MapUtils.mapSetting != null) {
-					Singleton<AnalyticsManager>.Instance.Log(HexagonMapEvents.ClickCompass());
+				// Without a map setting there is no centre cell to move to.
+				if (MapUtils.mapSetting == null) {
+					return;
 				}
+				Singleton<AnalyticsManager>.Instance.Log(HexagonMapEvents.ClickCompass());
 				Singleton<CameraView>.Instance.MoveTo(MapUtils.mapSetting.centerCell, 0.5f).
 				Then(() =>
 				{

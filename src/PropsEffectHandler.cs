@@ -16,7 +16,9 @@ public class PropsEffectHandler : Singleton<PropsEffectHandler> {
 	private string[] FERTILIZER_NAMES = new string[]{ "fertilizer1", "fertilizer2", "fertilizer3" };
 
 	public void ForceClose() {
-		getEffectModal().Close();
+		if (getEffectModal() != null) {
+			getEffectModal().Close();
+		}
 	}
 
 	/// <summary>

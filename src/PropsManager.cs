@@ -191,9 +191,11 @@ public class PropsManager : Singleton<PropsManager> {
         if (jsonTranslations != null) {
             foreach (var jsonT in jsonTranslations) {
                 SimpleJSON.JSONNode node = jsonT;
-                // A translation whose id is not in the monster list makes FirstOrDefault return
-                // null and throws.
-                monsters.FirstOrDefault (m => m.id == node["id"].AsInt).translations = node.ToString ();
+                // A translation whose id is not in the monster list is skipped.
+                var monster = monsters.FirstOrDefault (m => m.id == node["id"].AsInt);
+                if (monster != null) {
+                    monster.translations = node.ToString ();
+                }
             }
         }
 
@@ -250,14 +252,14 @@ public class PropsManager : Singleton<PropsManager> {
                     //需要refresh地图,同步状态
                     Singleton<MapManager>.Instance.RefreshMap ().Then(()=>{
                         resolved ();
-                    });
+                    }).Catch(rejected);
                 })
                 .Catch (err => {
                     //需要refresh地图,同步状态,拿到最新的地图数据
                     Singleton<MapManager>.Instance.RefreshMap ().Then(()=>{
                         Singleton<ModalFactory>.Instance.ShowMessage(err.Message);
                         rejected(err);
-                    });
+                    }).Catch(e => rejected(err));
                 });
         });
     }
@@ -276,14 +278,14 @@ public class PropsManager : Singleton<PropsManager> {
                     //需要refresh地图,同步状态
                     Singleton<MapManager>.Instance.RefreshMap ().Then(()=>{
                         resolved();
-                    });
+                    }).Catch(rejected);
                     
                 })
                 .Catch (err => {
                     //需要refresh地图,同步状态
                     Singleton<MapManager>.Instance.RefreshMap ().Then(()=>{
                         rejected(err);
-                    });
+                    }).Catch(e => rejected(err));
                 });
             });
     }

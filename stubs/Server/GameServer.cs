@@ -502,7 +502,8 @@ public static class GameServer
     static void MapGame(WebApplication app, World w)
     {
         Api(app, w, "/api/map/terrains", r => w.Terrains);
-        Api(app, w, "/api/map/monsters", r => w.Monsters.Select(MonsterView));
+        // A retired monster ("retired": true) is left out of the list but keeps its translation.
+        Api(app, w, "/api/map/monsters", r => w.Monsters.Where(m => m["retired"] == null).Select(MonsterView));
         Api(app, w, "/api/map/monsters/info/{id}", r => MonsterView(w.Monster(r.Int("id")) ?? throw new ApiError("ITEM_NOT_FOUND")));
         Api(app, w, "/api/map/settings", r => w.Seed["map"]["setting"]);
         Api(app, w, "/api/map/hexagons", r =>

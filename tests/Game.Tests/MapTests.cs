@@ -50,6 +50,8 @@ public class MapTests : GameTest
 	[Fact]
 	public void TheMapLoadsItsDataAndTheHexagonsInView()
 	{
+		// A retired monster, out of the list, still has its translation.
+		World.Monsters.Add(JsonNode.Parse("""{"id":99,"kind":"monster","name":"Z","money":1,"level":1,"sell_price":1,"url":"M_Old","en":["Old","",""],"retired":true}"""));
 		MapScene.Register(1);
 		Assert.True(MapScene.Open());
 		Assert.Equal(4, ORMModel<Terrain>.All().Count);

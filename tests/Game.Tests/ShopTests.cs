@@ -241,4 +241,19 @@ public class ShopTests : GameTest
 		Assert.Equal(0, World.ByName("alice").Bag[7].count_in_bag);
 		Assert.Equal("90 / 100", HexagonInfoPanel.Instance.hpBar.valueText.text);
 	}
+
+	// The map's refresh after the item (used, placed) fails: the failure is shown.
+	[Theory]
+	[InlineData(1)]
+	[InlineData(2)]
+	public void AFailedRefreshAfterAnItemShowsTheFailure(int slot)
+	{
+		ShopScene.OpenMap();
+		ShopScene.EffectModal();
+		ItemDescPanel desc = ShopScene.BackpackItem(4, 0, slot);
+		MapSceneManager.Instance.StopScheduledTasks();
+		World.Seed["map"]["setting"] = null;
+		desc.Confirm();
+		Assert.True(RunUntil(() => MapScene.Tip != "", 10f));
+	}
 }
