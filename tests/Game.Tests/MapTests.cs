@@ -68,10 +68,17 @@ public class MapTests : GameTest
 		Assert.Equal("20 / 30", MapMenu.Instance.powerBar.valueText.text);
 	}
 
-	[Fact]
-	public void AFailedLoadingTaskShowsItsTipAndSignsOut()
+	// The terrains fail, or alone the item translations (an item without English text) or the shop's items (a
+	// retired item without a price).
+	[Theory]
+	[InlineData("terrains")]
+	[InlineData("translations")]
+	[InlineData("shop")]
+	public void AFailedLoadingTaskShowsItsTipAndSignsOut(string broken)
 	{
-		World.Seed["terrains"] = "broken";
+		if (broken == "terrains") World.Seed["terrains"] = "broken";
+		if (broken == "translations") World.Monsters[0]["en"] = null;
+		if (broken == "shop") World.Monsters.Add(JsonNode.Parse("""{"id":98,"retired":true,"en":["","",""]}"""));
 		MapScene.Register();
 		Scenes.Register();
 		Assert.False(MapScene.Open());
