@@ -44,12 +44,12 @@ public class AttackManager : Singleton<AttackManager> {
         ResetTryAttackResult();
         Singleton<UserManager>.Instance.CurrentGc().LeaveRoom();
 
-        // Builds a JSON array by hand without escaping; a quote in an answer breaks the array.
+        // Builds a JSON array by hand, quotes and backslashes in an answer escaped.
         // ["a","b"] for two answers.
         var ansStrs = "[";
         int i = 0;
         foreach(var ans in answers) {
-            ansStrs += "\"" + ans + "\"" + (i != answers.Length - 1 ? "," : string.Empty);
+            ansStrs += "\"" + (ans ?? string.Empty).Replace("\\", "\\\\").Replace("\"", "\\\"") + "\"" + (i != answers.Length - 1 ? "," : string.Empty);
             i++;
         }
         ansStrs += "]";

@@ -120,6 +120,8 @@ public class BattleTests : GameTest
 	public void TrainAFillInAnswerHealsTheLand()
 	{
 		World.Map[(4, 0)].Hp -= 50;
+		// An answer in quotes reaches the server as typed.
+		World.Questions[2]["key"][0].AsArray().Add("\"Four\"");
 		OpenMap(10011);
 		PressFight(4, 0);
 		Assert.True(RunUntil(QuestionShown));
@@ -129,7 +131,7 @@ public class BattleTests : GameTest
 
 		panel.selections.GetComponentsInChildren<CheckButton>().First(b => b.GetComponentInChildren<Text>().text == "1").onClick.Invoke();
 		Assert.True(RunUntil(() => panel.fillInModal.gameObject.activeSelf));
-		panel.fillInModal.inputField.text = "Four";
+		panel.fillInModal.inputField.text = "\"Four\"";
 		panel.fillInModal.btnConfrim.onClick.Invoke();
 		Time.timeScale = 10;
 		panel.btnSubmit.onClick.Invoke();
