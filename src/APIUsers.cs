@@ -12,7 +12,7 @@ public static class APIUsers
     parameters.Add("new_password", newPassword);
     parameters.Add("org_password", orgPassword);
 
-    // Sent without an access token, so the original password is what ties the request to the user.
+    // The access token goes with it as with every request; false only skips the check that the reply is for the current user.
     return new ValderixRequest(url, parameters, needAccessToken: false);
   }
 	

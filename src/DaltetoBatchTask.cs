@@ -9,8 +9,7 @@ using RSG;
 public abstract class DaltetoBatchTask : DaltetoTask {
 
     /// <summary>
-    /// Replaced by the constructor argument, so an empty list is possible and would fail the
-    /// progress average.
+    /// Replaced by the constructor argument, so an empty list is possible; it counts as finished.
     /// </summary>
     protected List<DaltetoTask> _tasks = new List<DaltetoTask>();
 
@@ -41,10 +40,10 @@ public abstract class DaltetoBatchTask : DaltetoTask {
 
     /// <summary>
     /// Progress is the average of the child values. For example, children at 100, 50 and 0 give 50.
-    /// An empty list makes Aggregate throw.
+    /// An empty list gives the full value.
     /// </summary>
     protected virtual void updateBatchProgress(bool isFinished = false){
-        if (isFinished) {
+        if (isFinished || _tasks.Count == 0) {
             SetProgress (MAX_PROGRESS);
         } else {
             foreach (DaltetoTask t in _tasks) {

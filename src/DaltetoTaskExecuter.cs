@@ -57,7 +57,7 @@ public class DaltetoTaskExecuter : MonoBehaviour {
 		case ExecuterState.WAITING:
 			_continueExecuteAfterComplete = false;
 			_currentState = ExecuterState.EXECUTING;
-			if(_showLoadingProgressModal) {
+			if(_showLoadingProgressModal && _currentTaskQueue.Count > 0) {
 				showLoadingProgress();
 			}
 			return executeCurrentTasks().Catch((err) => {onExecutionFailed(err);});
@@ -72,9 +72,9 @@ public class DaltetoTaskExecuter : MonoBehaviour {
 	}
 
 	private IPromise executeCurrentTasks() {
-		// With nothing queued the state stays EXECUTING and no follow-up runs, so later
-		// registrations wait in the waiting queue until a failure resets the state.
+		// With nothing queued there is nothing to run or show: the executer is waiting again at once.
 		if(_currentTaskQueue.Count == 0) {
+			_currentState = ExecuterState.WAITING;
 			return Promise.Resolved();
 		}
 		return Promise.All(_currentTaskQueue.Select(t => t.Execute(_loadingProgress)))
@@ -94,13 +94,17 @@ public class DaltetoTaskExecuter : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Both queues are dropped on failure so the next run starts empty; the rethrow keeps the
-	/// promise rejected.
+	/// Both queues are dropped on failure so the next run starts empty, and the loading modal
+	/// closes; the rethrow keeps the promise rejected.
 	/// </summary>
 	private void onExecutionFailed(Exception err) {
 		_currentTaskQueue.Clear();
 		_waitingTaskQueue.Clear();
 		_currentState = ExecuterState.WAITING;
+		trackProgress (STOP);
+		if(_showLoadingProgressModal) {
+			Singleton<ModalFactory>.Instance.HideLoadingProgressModal();
+		}
 
 		Debug.LogError (err.Message);
 		throw err;
@@ -137,9 +141,11 @@ public class DaltetoTaskExecuter : MonoBehaviour {
 	private void hideLoadingProgress() {
 		updateTotalProgress (100f);
 		trackProgress (STOP);
-		// The modal stays at 100% for half a second before it closes.
+		// The modal stays at 100% for half a second before it closes, unless a new run has begun.
 		Singleton<TimerUtil>.Instance.WaitFor (0.5f).Then(() => {
-			Singleton<ModalFactory>.Instance.HideLoadingProgressModal();	
+			if(_currentState == ExecuterState.WAITING) {
+				Singleton<ModalFactory>.Instance.HideLoadingProgressModal();	
+			}
 		});
 	}
 

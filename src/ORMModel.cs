@@ -199,7 +199,7 @@ public abstract class ORMModel<T> where T : new()
 				// A literal null for an int or float property becomes -1.
 				if (propTypeName == "Int32" || propTypeName == "Single")
 				{
-					if (valueObj.ToString() == "null")
+					if (valueObj == null || valueObj.ToString() == "null")
 					{
 						valueObj = -1;
 					}

@@ -52,6 +52,6 @@ public class ProviderDalteTo : AccountProvider
 
 	private string getSignInUrlForWebviewLogin()
 	{
-		return APIBase.MODULE + "sign_in" + "?account=" + PreferenceManager.Account + "&password=" + PreferenceManager.Password;
+		return APIBase.MODULE + "sign_in" + "?account=" + System.Uri.EscapeDataString(PreferenceManager.Account) + "&password=" + System.Uri.EscapeDataString(PreferenceManager.Password);
 	}
 }

@@ -48,7 +48,7 @@ public class RemoteAction
 
 	private bool isPermittedAction()
 	{
-		return WHITE_LIST_CLASS.ContainsKey(className) && Array.IndexOf<string>(WHITE_LIST_CLASS[className], methodName) > -1;
+		return className != null && WHITE_LIST_CLASS.ContainsKey(className) && Array.IndexOf<string>(WHITE_LIST_CLASS[className], methodName) > -1;
 	}
 
 	public static void Test(string testString = "")

@@ -136,7 +136,7 @@ public class RemoteServerConfig : Singleton<RemoteServerConfig>
 			remoteAction.needSignIn = jsonData [i] ["need_signin"].AsBool;
 			remoteAction.order = jsonData[i]["order"].AsInt;
 			remoteAction.className = jsonData [i] ["class_name"];
-			remoteAction.methodName = jsonData [i] ["method_mame"];
+			remoteAction.methodName = jsonData [i] ["method_name"];
 
 			var parameters = jsonData[i]["parameters"];
 			// No parameters gives a null array, which Invoke treats as no arguments; every

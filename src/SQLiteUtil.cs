@@ -74,7 +74,7 @@ public class SQLiteUtil : MonoBehaviour
             {
                 // Android gets a new empty file here instead of a copy of the bundled default
                 // database.
-                File.Create(path);
+                File.Create(path).Dispose();
             } else {
                 File.Copy(originDbPath, path, true);
             }

@@ -93,8 +93,9 @@ public class ScheduledTask{
 		}
 
         return Singleton<TimerUtil>.Instance.WaitFor(Interval).Then(() => {
-            // The task runs only if the task is on when the wait ends.
-            return !_isOn ? Promise.Resolved(): task();
+            // The task runs only if the task is on when the wait ends; a failed run is dropped and
+            // the next one follows after the interval.
+            return !_isOn ? Promise.Resolved(): task().Catch(err => {});
         }).Then(() => refreshPeriodically());
     }
 

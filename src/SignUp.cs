@@ -21,9 +21,10 @@ public class SignUp : MonoBehaviour {
   private string termsOfUse = string.Empty;
 
   void Start() {
-    // Buttons get listeners only after the terms of use load, so if that request fails none of
-    // them respond.
-    fetchTermsOfUse().Then(() => {
+    // Buttons get listeners once the terms of use load or their failure is shown.
+    fetchTermsOfUse().Catch(err => {
+      Singleton<ModalFactory>.Instance.ShowTip(err.Message);
+    }).Then(() => {
       bindEvent();
     });
     if (AppInfo.NeedChooseRegion()) {
@@ -82,7 +83,7 @@ public class SignUp : MonoBehaviour {
 
   private IPromise fetchTermsOfUse() {
     return Singleton<RequestManager>.Instance.DoQuery(APIBase.TermsOfUse()).Then(res => {
-      termsOfUse = res.Data.ToString();
+      termsOfUse = res.DataJSONObject().Value;
       return Promise.Resolved();
     });
   }

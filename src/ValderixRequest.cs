@@ -240,11 +240,11 @@ public class ValderixRequest
     {
       var trimmedText = response.DataAsText.Trim().Replace(Environment.NewLine,string.Empty);
       var text = response.DataAsText;
-      // Bodies that are not JSON objects or arrays are wrapped in quotes so they become a JSON
-      // string; quotes inside the body are not escaped.
+      // Bodies that are not JSON objects or arrays become a JSON string, quotes, backslashes and
+      // line breaks escaped.
       if(!trimmedText.StartsWith("{") && !trimmedText.StartsWith("["))
       {
-        text = "\""+response.DataAsText+"\"";
+        text = Facebook.MiniJSON.Json.Serialize(response.DataAsText);
       }
       // Wraps the raw body in the same envelope shape the API returns, e.g. "hi" becomes
       // {"status":"ok", "data":"hi"}.

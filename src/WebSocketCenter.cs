@@ -6,6 +6,7 @@ using SimpleJSON;
 public class WebSocketCenter : Singleton<WebSocketCenter>, WebSocketUnityDelegate
 {
 	private WebSocketUnity webSocket;
+	private bool connecting;
 
 	public const string SIMPLE_ACTION = "simpleAction";
 	public const string SIMPLE_ACTION_WITH_PROPERTY = "simpleActionWithProperty";
@@ -58,14 +59,15 @@ public class WebSocketCenter : Singleton<WebSocketCenter>, WebSocketUnityDelegat
 	{
 		RSG.Promise.Resolved()
 			.Then(() => {
-				// Skips creating a new socket while one is already open, so repeated calls do not
-				// open a second link.
-				if (!isWebsocketAvailable())
+				// Skips creating a new socket while one is already open or still connecting, so
+				// repeated calls do not open a second link.
+				if (!isWebsocketAvailable() && !connecting)
 				{
 					try
 					{
 						webSocket = new WebSocketUnity(ServerDef.WEB_SOCEKT_HOST, this);
 						webSocket.Open();
+						connecting = true;
 					}
 					catch (Exception e)
 					{
@@ -276,6 +278,7 @@ public class WebSocketCenter : Singleton<WebSocketCenter>, WebSocketUnityDelegat
 	public void OnWebSocketUnityOpen(string sender)
 	{
 		Debug.Log("WebSocket connected, " + sender);
+		connecting = false;
 
 		// The queue is reversed before running, so actions queued while closed run newest first;
 		// for queued A then B, B is sent before A.
@@ -290,6 +293,7 @@ public class WebSocketCenter : Singleton<WebSocketCenter>, WebSocketUnityDelegat
 	public void OnWebSocketUnityClose(string reason)
 	{
 		Debug.Log("WebSocket Close : " + reason);
+		connecting = false;
 	}
 
 	public void OnWebSocketUnityReceiveMessage(string message)
@@ -317,6 +321,7 @@ public class WebSocketCenter : Singleton<WebSocketCenter>, WebSocketUnityDelegat
 	public void OnWebSocketUnityError(string error)
 	{
 		Debug.LogError("WebSocket Error : " + error);
+		connecting = false;
 
 	}
 	#endregion

@@ -46,20 +46,26 @@ namespace Valderix
 
         /// <summary>
         /// URL-style paths are read with WWW, blocking this thread in 100 ms sleeps until the
-        /// download finishes.
+        /// download finishes; a failed download throws, as a missing file does.
         /// </summary>
         public static string GetTextFromFile(string filePath)
         {
             // for streaming asset path on mobile platforms
             if (filePath.Contains("://"))
             {
-                WWW www = new WWW(filePath);
-                while (!www.isDone) 
+                using (WWW www = new WWW(filePath))
                 {
-                    System.Threading.Thread.Sleep(100);
-                }
+                    while (!www.isDone) 
+                    {
+                        System.Threading.Thread.Sleep(100);
+                    }
 
-                return www.text;
+                    if (!string.IsNullOrEmpty(www.error))
+                    {
+                        throw new IOException(www.error);
+                    }
+                    return www.text;
+                }
             }
 
             // for other platforms

@@ -26,6 +26,7 @@ public class Req
 public static class GameServer
 {
     public const string TokenField = "authenticate_token";
+    public const string TermsOfUse = "Terms of use:\n\"Play fair\", be kind to other players, and keep your password to yourself.";
     public static World Current { get; private set; }
 
     // Starts the server on http://127.0.0.1:<port> with a fresh world from the seed file and returns once it listens.
@@ -219,8 +220,7 @@ public static class GameServer
         Api(app, w, "/api/open_id/google_play_service", r => OpenId(w, "google", r.Field("id_token")?.Replace("google-token-", ""), (u, id) => u.google_id = id), false);
         Api(app, w, "/api/open_id/qq/{token}/{uid}/{name?}", r => OpenId(w, "qq", r.Route("uid"), (u, id) => u.qq_connect_id = id), false);
         Api(app, w, "/api/open_id/wechat/{token}/{uid}", r => OpenId(w, "wechat", r.Route("uid"), (u, id) => u.wechat_id = id), false);
-        Raw(app, w, "/application/terms_of_use", r =>
-            "Terms of use: play fair, be kind to other players, and keep your password to yourself.", auth: false);
+        Raw(app, w, "/application/terms_of_use", r => TermsOfUse, auth: false);
         app.MapMethods("/UnityApp/config.json", new[] { "GET", "POST" }, () =>
         {
             var info = new[] { "China", "Global" }.Select(country => new

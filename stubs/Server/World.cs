@@ -236,6 +236,7 @@ public class World
 
     // --- WebSocket clients ---
     public void AddSocket(WebSocket ws) { lock (sockets) sockets.Add((ws, 0)); }
+    public int SocketCount { get { lock (sockets) return sockets.Count; } }
     public void RemoveSocket(WebSocket ws) { lock (sockets) sockets.RemoveAll(s => s.Socket == ws); }
     public void Register(WebSocket ws, int gcId)
     {

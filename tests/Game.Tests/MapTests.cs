@@ -74,6 +74,7 @@ public class MapTests : GameTest
 		Scenes.Register();
 		Assert.False(MapScene.Open());
 		Assert.NotEqual("", MapScene.Tip);
+		Assert.True(RunUntil(() => !Modal("ModalLoadingProgress").modalPanelObject.activeSelf, 2));
 		ModalFactory.Instance.modals[0]._btnPositive.onClick.Invoke();
 		Assert.True(RunUntil(() => Application.loadedLevelName == "SignIn"));
 		Assert.Equal("", PreferenceManager.Account);
@@ -133,6 +134,13 @@ public class MapTests : GameTest
 		OpenMap();
 		Time.timeScale = 30f;
 		var alice = World.ByName("alice");
+		// One refresh fails (the server does not know the token); the next still comes.
+		string token = alice.Token;
+		alice.Token = "expired";
+		int refreshes = Asked("/api/map/refresh");
+		Assert.True(RunUntil(() => Asked("/api/map/refresh") > refreshes, 5));
+		RunUntil(() => false, 0.3f);
+		alice.Token = token;
 		alice.Gc.money = 900;
 		World.Claim(World.Map[(5, 2)], alice.Gc.id);
 		Assert.True(RunUntil(() => MapMenu.Instance.textMoney.text == "900", 5));

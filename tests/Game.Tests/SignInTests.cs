@@ -77,6 +77,32 @@ public class SignInTests : AccountTest
 		Assert.Equal(1, UserManager.Instance.CurrentGc().character_id);
 	}
 
+	// A scene with no start tasks leaves its loading modal hidden, as the scene has it.
+	[Fact]
+	public void SignInScreenIsNotCoveredByTheLoadingModal()
+	{
+		Register();
+		EngineLoop.RegisterScene("SignIn", () => {
+			Scenes.Common();
+			UnityEngine.Object.FindObjectOfType<ModalFactory>().modals[5].modalPanelObject.SetActive(false);
+		});
+		ScenesController.ToScenes("SignIn");
+		Assert.True(RunUntilScene("SignIn"));
+		EngineLoop.Step();
+		Assert.False(Modal("ModalLoadingProgress").modalPanelObject.activeSelf);
+	}
+
+	// The page of the game's own site signs in with the password as typed.
+	[Fact]
+	public void SignInPageGetsThePasswordAsTyped()
+	{
+		World.NewAccount("dave", "p&ss w0rd+1", "Dave", 1);
+		UniWebView.LoadedUrls.Clear();
+		SignInAs("dave", "p&ss w0rd+1");
+		Uri page = new Uri(UniWebView.LoadedUrls.Single(url => url.Contains("/api/sign_in")));
+		Assert.Equal("p&ss w0rd+1", System.Web.HttpUtility.ParseQueryString(page.Query)["password"]);
+	}
+
 	[Fact]
 	public void SignInShowsEmptyFieldAndServerError()
 	{
@@ -111,6 +137,7 @@ public class SignInTests : AccountTest
 	public void SignUpShowsTermsThenSignsInAndGoesToMap()
 	{
 		SignUp screen = OpenSignUp();
+		Assert.Equal(StandInServer.GameServer.TermsOfUse, Tip);
 		Assert.True(screen.btnSignUp.gameObject.activeSelf);
 		screen.inputUsername.text = "Newbie";
 		screen.inputPassword.text = screen.inputPasswordAgain.text = "password1";
@@ -138,6 +165,17 @@ public class SignInTests : AccountTest
 		screen.btnSignUp.onClick.Invoke();
 		Assert.True(RunUntil(() => Tip == Term(tip), 5f));
 		Assert.Equal(3, World.Accounts.Count);
+	}
+
+	[Fact]
+	public void SignUpWithoutTermsShowsTheFailureAndStillExits()
+	{
+		Open<SignIn>("SignIn");
+		Server.StopAsync().Wait();
+		SignUp screen = Open<SignUp>("SignUp");
+		Assert.True(RunUntil(() => Tip == Term("Request/Failed")));
+		screen.btnExit.onClick.Invoke();
+		Assert.True(RunUntilScene("SignIn"));
 	}
 
 	[Fact]

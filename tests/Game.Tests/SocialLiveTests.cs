@@ -61,6 +61,7 @@ public partial class SocialTests
 			World.Send("simpleAction", JsonNode.Parse("{\"action\":[\"toastMessager\",\"hexagon_attacked_by\"],\"params\":{\"name\":\"Rival\",\"x\":4,\"y\":0}}"), new[] { alice });
 			return RunUntil(() => logs.Contains("You are attacking by Rival on 4,0"), 0.3f);
 		}, 5f));
+		Assert.Equal(1, World.SocketCount);
 
 		using ClientWebSocket other = Listen(rival);
 		RunUntil(() => false, 0.2f);

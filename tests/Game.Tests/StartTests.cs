@@ -98,8 +98,8 @@ public class StartTests : AccountTest
 	{
 		StoreUser("alice", "secret");
 		World.Config["remote_actions"] = new JsonArray(new JsonObject {
-			["class_name"] = "AccountProviderManager", ["method_mame"] = "SignOut", ["need_signin"] = false, ["order"] = 2 }, new JsonObject {
-			["class_name"] = "RemoteAction", ["method_mame"] = "Test", ["parameters"] = new JsonArray("-hello-77"), ["order"] = 1 });
+			["class_name"] = "AccountProviderManager", ["method_name"] = "SignOut", ["need_signin"] = false, ["order"] = 2 }, new JsonObject {
+			["class_name"] = "RemoteAction", ["method_name"] = "Test", ["parameters"] = new JsonArray("-hello-77"), ["order"] = 1 });
 		LoadSplash();
 		Modal tip = Modal("ModalTip");
 		Assert.True(RunUntilScene("SignIn"));
