@@ -52,8 +52,8 @@ public class RequestManager : Singleton<RequestManager>
   }
 
   bool tryPendingRequest(ValderixRequest request) {
-    // Up to MAX_REQUEST_NUM requests can be pending.
-    if (_requestMap.Count >= MAX_REQUEST_NUM)
+    // The check is strictly greater than, so up to MAX_REQUEST_NUM + 1 requests can be pending.
+    if (_requestMap.Count > MAX_REQUEST_NUM)
       return false;
     
     // Dictionary.Add throws if this requestId is already pending.
