@@ -220,8 +220,8 @@ public class BattleTests : GameTest
 		Assert.Empty(World.Map[(6, 0)].Monsters);
 	}
 
-	[Fact]
-	public void AWrongAnswerThenTheExplanation()
+	// Fights the rival's land at (6, 1) with a wrong answer and waits for the result.
+	void AnswerRivalLandWrong()
 	{
 		OpenMap(1002);
 		PressFight(6, 1);
@@ -229,6 +229,12 @@ public class BattleTests : GameTest
 		Time.timeScale = 10;
 		AnswerButton("X").onClick.Invoke();
 		Assert.True(RunUntil(() => Dashboard("TextAttack").text != ""));
+	}
+
+	[Fact]
+	public void AWrongAnswerThenTheExplanation()
+	{
+		AnswerRivalLandWrong();
 		Assert.Equal("0", Dashboard("TextMoney").text);
 		Assert.Equal(World.MaxHp(World.Map[(6, 1)].TerrainId), World.Map[(6, 1)].Hp);
 
@@ -244,12 +250,7 @@ public class BattleTests : GameTest
 	[Fact]
 	public void AFailedExplanationCanBeAskedForAgain()
 	{
-		OpenMap(1002);
-		PressFight(6, 1);
-		Assert.True(RunUntil(QuestionShown));
-		Time.timeScale = 10;
-		AnswerButton("X").onClick.Invoke();
-		Assert.True(RunUntil(() => Dashboard("TextAttack").text != ""));
+		AnswerRivalLandWrong();
 		World.Questions[1]["id"] = 0;
 		Question.btnResultExplanation.onClick.Invoke();
 		Assert.True(RunUntil(() => MapScene.Tip == "QUESTION_NOT_FOUND"));

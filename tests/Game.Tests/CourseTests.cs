@@ -65,17 +65,24 @@ public class CourseTests : GameTest
 		Assert.False(lobby.courseModal.btnConfirm.gameObject.activeSelf);
 	}
 
+	// Alice on course 3, owning only the given course, opens the map and the first hot course's modal.
+	CourseModal OpenFirstHotCourse(int ownCourse)
+	{
+		var alice = World.ByName("alice");
+		alice.User.current_course_id = alice.Gc.course_id = 3;
+		alice.Courses = new List<int> { ownCourse };
+		RegisterLobby();
+		MapScene.Register(1);
+		Assert.True(MapScene.Open());
+		return PressHotCourse(OpenLobby(), 0);
+	}
+
 	// The server no longer knows the course: its error stays on show, no reload follows, the course is unchanged.
 	[Fact]
 	public void ARefusedEnrolmentShowsTheErrorAndKeepsTheCourse()
 	{
 		var alice = World.ByName("alice");
-		alice.User.current_course_id = alice.Gc.course_id = 3;
-		alice.Courses = new List<int> { 3 };
-		RegisterLobby();
-		MapScene.Register(1);
-		Assert.True(MapScene.Open());
-		CourseModal modal = PressHotCourse(OpenLobby(), 0);
+		CourseModal modal = OpenFirstHotCourse(3);
 		World.Courses.RemoveAt(1);
 		int signIns = Asked("/api/sign_in");
 		modal.btnConfirm.onClick.Invoke();
@@ -89,13 +96,7 @@ public class CourseTests : GameTest
 	[Fact]
 	public void ACurrentCourseOutsideHerOwnStillLetsHerPickOne()
 	{
-		var alice = World.ByName("alice");
-		alice.User.current_course_id = alice.Gc.course_id = 3;
-		alice.Courses = new List<int> { 2 };
-		RegisterLobby();
-		MapScene.Register(1);
-		Assert.True(MapScene.Open());
-		CourseModal modal = PressHotCourse(OpenLobby(), 0);
+		CourseModal modal = OpenFirstHotCourse(2);
 		Assert.Equal("Math 101", modal.txtCourseName.text);
 		Assert.Equal(Term("Course/SwitchCourse"), modal.btnConfirm.GetComponentInChildren<Text>().text);
 	}
