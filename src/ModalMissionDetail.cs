@@ -104,11 +104,11 @@ public class ModalMissionDetail : ModalBounce
 		this.mission = aMission;
 		// The current mission gets gray art, the in-progress label and the quit/finish actions;
 		// any other mission gets golden art and the start action.
-		bool flag = Singleton<MissionCenter>.Instance.IsCurrentMission(this.mission.id);
-		string text = (!flag) ? "golden" : "gray";
-		this.txtInProgress.gameObject.SetActive(flag);
-		this.btnClose.image.sprite = Resources.Load<Sprite>("Images/Users/Info/Mission/exit_" + text);
-		this.imgBackground.sprite = Resources.Load<Sprite>("Images/Users/Info/Mission/detail_" + text);
+		bool isCurrentMission = Singleton<MissionCenter>.Instance.IsCurrentMission(this.mission.id);
+		string artColor = (!isCurrentMission) ? "golden" : "gray";
+		this.txtInProgress.gameObject.SetActive(isCurrentMission);
+		this.btnClose.image.sprite = Resources.Load<Sprite>("Images/Users/Info/Mission/exit_" + artColor);
+		this.imgBackground.sprite = Resources.Load<Sprite>("Images/Users/Info/Mission/detail_" + artColor);
 		this.txtMissionName.text = this.mission.name;
 		this.txtRemainTime.text = this.mission.remainTimeText;
 		this.txtAwardRemainCount.text = this.mission.rewardCount.ToString();
@@ -117,7 +117,7 @@ public class ModalMissionDetail : ModalBounce
 		this.setMissionDesc();
 		// The reward area stays hidden unless a reward prop is both named and found, so a lookup
 		// that fails or throws leaves it hidden.
-		this.setRewardAreaVislble(false);
+		this.setRewardAreaVisible(false);
 		if (this.mission.HasReward())
 		{
 			try
@@ -126,7 +126,7 @@ public class ModalMissionDetail : ModalBounce
 				if (monster != null)
 				{
 					this.imgAward.sprite = Singleton<PropsManager>.Instance.GetMonsterSprite(monster.id);
-					this.setRewardAreaVislble(true);
+					this.setRewardAreaVisible(true);
 				}
 			}
 			catch (Exception ex)
@@ -134,12 +134,12 @@ public class ModalMissionDetail : ModalBounce
 				UnityEngine.Debug.LogError("Reward Not Found: " + ex.Message);
 			}
 		}
-		this.adjustComfirmBtn(flag);
-		// flag is captured at the time the mission is set; if the current mission changes while
+		this.adjustConfirmBtn(isCurrentMission);
+		// isCurrentMission is captured at the time the mission is set; if the current mission changes while
 		// the dialog is open, the button still acts on the old state.
 		this.btnConfirm.onClick.AddListener(delegate
 		{
-			if (flag)
+			if (isCurrentMission)
 			{
 				if (this.mission.IsComplete())
 				{
@@ -157,19 +157,19 @@ public class ModalMissionDetail : ModalBounce
 		});
 	}
 
-	private void adjustComfirmBtn(bool isCurrentMission)
+	private void adjustConfirmBtn(bool isCurrentMission)
 	{
-		string text = (!isCurrentMission) ? "StartMission" : "QuitMission";
+		string actionKey = (!isCurrentMission) ? "StartMission" : "QuitMission";
 		// Text is red only for quitting a current mission that isn't complete yet; starting and
 		// finishing use the gold shade.
-		string text2 = ((!isCurrentMission || this.mission.IsComplete()) ? "#FEC382" : "#DB462B");
+		string textColor = ((!isCurrentMission || this.mission.IsComplete()) ? "#FEC382" : "#DB462B");
 		if (isCurrentMission && this.mission.IsComplete())
 		{
-			text = ((!this.mission.HasReward()) ? "MissionComplete" : "GetReward");
+			actionKey = ((!this.mission.HasReward()) ? "MissionComplete" : "GetReward");
 		}
 		Color color = default(Color);
-		ColorUtility.TryParseHtmlString(text2, out color);
-		this.btnConfirm.GetComponentInChildren<Text>().text = ScriptLocalization.Get("Mission/Action/" + text);
+		ColorUtility.TryParseHtmlString(textColor, out color);
+		this.btnConfirm.GetComponentInChildren<Text>().text = ScriptLocalization.Get("Mission/Action/" + actionKey);
 		this.btnConfirm.GetComponentInChildren<Text>().color = color;
 	}
 
@@ -199,8 +199,8 @@ public class ModalMissionDetail : ModalBounce
 	private void actionQuitMission()
 	{
 		// Missions whose mode isn't "default" get a different quit warning text.
-		string text = ((!(this.mission.mode == "default")) ? "Mission/Confirm/QuitNonGeneralMission" : "Mission/Confirm/QuitMission");
-		Singleton<ModalFactory>.Instance.ShowConfirm(Modal.ConfirmType.YesNo, ScriptLocalization.Get(text), quitMission);
+		string confirmKey = ((!(this.mission.mode == Mission.MODE_DEFAULT)) ? "Mission/Confirm/QuitNonGeneralMission" : "Mission/Confirm/QuitMission");
+		Singleton<ModalFactory>.Instance.ShowConfirm(Modal.ConfirmType.YesNo, ScriptLocalization.Get(confirmKey), quitMission);
 	}
 
 	private void actionStartMission()
@@ -261,7 +261,7 @@ public class ModalMissionDetail : ModalBounce
 		return Singleton<MissionCenter>.Instance.FinishMission(this.mission.id);
 	}
 
-	private void setRewardAreaVislble(bool visible)
+	private void setRewardAreaVisible(bool visible)
 	{
 		this.txtAwardRemainCount.gameObject.SetActive(visible);
 		this.labelAwardRemainCount.gameObject.SetActive(visible);
@@ -273,15 +273,15 @@ public class ModalMissionDetail : ModalBounce
 		// An all-whitespace description also counts as empty and shows the hint.
 		this.hintNoDesc.gameObject.SetActive(this.mission.description == null || this.mission.description.Trim() == string.Empty);
 		this.txtDesc.text = this.mission.description;
-		float num = 0f;
+		float extraHeight = 0f;
 		// Worked example: a preferred height of 340 with a starting height of 300 gives an extra
 		// height of 40, and the rect is shifted down by 40; text shorter than the start gives 0.
 		if (this.txtDesc.preferredHeight >= this.initContentHeight)
 		{
-			num = this.txtDesc.preferredHeight - this.initContentHeight;
+			extraHeight = this.txtDesc.preferredHeight - this.initContentHeight;
 		}
-		this.contentRect.sizeDelta = new Vector2(this.contentOrgSize.x, num);
-		this.contentRect.localPosition = new Vector2(this.contentOrgSize.x, -num);
+		this.contentRect.sizeDelta = new Vector2(this.contentOrgSize.x, extraHeight);
+		this.contentRect.localPosition = new Vector2(this.contentOrgSize.x, -extraHeight);
 	}
 
 	private void reset()
