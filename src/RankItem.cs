@@ -27,7 +27,7 @@ public class RankItem : MonoBehaviour
 	/// <summary>
 	/// Stays -1 until Show is called, and while it is -1 clicks do nothing.
 	/// </summary>
-	private int _currentMode = -1;
+	private int _currentMode = MODE_UNKNOWN;
 
 	public void SetRank(Rank rank)
 	{
@@ -48,19 +48,19 @@ public class RankItem : MonoBehaviour
 			this.textNumber.text = rank.number.ToString();
 		}
 		// A newly filled row always starts in nickname mode.
-		this.Show(0);
+		this.Show(MODE_NICKNAME);
 	}
 
 	public void Show(int mode)
 	{
 		// Any mode other than 0 or 1 leaves the texts as they are but is still stored as the
 		// current mode.
-		if (mode == 1)
+		if (mode == MODE_NUMBER)
 		{
 			this.textNickname.gameObject.SetActive(false);
 			this.textNumber.gameObject.SetActive(true);
 		}
-		else if (mode == 0)
+		else if (mode == MODE_NICKNAME)
 		{
 			this.textNickname.gameObject.SetActive(true);
 			this.textNumber.gameObject.SetActive(false);
@@ -78,13 +78,13 @@ public class RankItem : MonoBehaviour
 
 	private void onRankItemClicked()
 	{
-		if (this._currentMode == -1)
+		if (this._currentMode == MODE_UNKNOWN)
 		{
 			return;
 		}
 		// Any mode other than nickname flips to nickname, so a stored unknown value that isn't -1
 		// also turns into nickname.
-		int mode = ((this._currentMode != 0) ? 0 : 1);
+		int mode = ((this._currentMode != MODE_NICKNAME) ? MODE_NICKNAME : MODE_NUMBER);
 		this.Show(mode);
 	}
 

@@ -58,10 +58,9 @@ public class RankingPanel : SlideDownPanel
 
 	private int getListIndex(RankingDataManager.RANK_TYPE rankType, RankGroup.RANK_SCOPE rankScope)
 	{
-		int num = RankingDataManager.rankTypeNum;
 		// Flat index = type * rankTypeNum + scope; for example, with 2 types and type 1, scope 1,
 		// the index is 3. The list is built with rankTypeNum * rankScopeNum entries.
-		return (int)rankType * num + (int)rankScope;
+		return (int)rankType * RankingDataManager.rankTypeNum + (int)rankScope;
 	}
 
 	private void initRankingPanel()
@@ -79,9 +78,9 @@ public class RankingPanel : SlideDownPanel
 		// getListIndex expects.
 		for (int i = 0; i < RankingDataManager.rankTypeNum * RankGroup.rankScopeNum; i++)
 		{
-			GameObject gameObject = this.initBlockRanking();
-			this._blockRankingRectList.Add(gameObject.transform as RectTransform);
-			this._listViewRankingList.Add(this.initListViewRanking(gameObject));
+			GameObject blockRanking = this.initBlockRanking();
+			this._blockRankingRectList.Add(blockRanking.transform as RectTransform);
+			this._listViewRankingList.Add(this.initListViewRanking(blockRanking));
 		}
 		this.setCurrentRankView(RankingDataManager.RANK_TYPE.TERRITORY, RankGroup.RANK_SCOPE.WORLD);
 		this._contentBlocks = new RectTransform[2]
@@ -97,26 +96,26 @@ public class RankingPanel : SlideDownPanel
 		{
 			this._blockRankingPrefab = Resources.Load("Prefabs/Map/Ranking/BlockRanks") as GameObject;
 		}
-		GameObject gameObject = Instantiate(this._blockRankingPrefab, this._blockRankingPrefab.transform.position, this._blockRankingPrefab.transform.rotation) as GameObject;
-		gameObject.transform.SetParent(scrollContentFitter.gameObject.transform, false);
-		return gameObject;
+		GameObject blockRanking = Instantiate(this._blockRankingPrefab, this._blockRankingPrefab.transform.position, this._blockRankingPrefab.transform.rotation);
+		blockRanking.transform.SetParent(scrollContentFitter.gameObject.transform, false);
+		return blockRanking;
 	}
 
 	private ListViewSimple initListViewRanking(GameObject blockRanking)
 	{
-		ListViewSimple component = blockRanking.GetComponent<ListViewSimple>();
-		component.InitProperties();
-		return component;
+		ListViewSimple listViewRanking = blockRanking.GetComponent<ListViewSimple>();
+		listViewRanking.InitProperties();
+		return listViewRanking;
 	}
 
 	private void createRankingViews()
 	{
-		foreach (RankingDataManager.RANK_TYPE value in Enum.GetValues(typeof(RankingDataManager.RANK_TYPE)))
+		foreach (RankingDataManager.RANK_TYPE rankType in Enum.GetValues(typeof(RankingDataManager.RANK_TYPE)))
 		{
-			RankGroup currentRankGroup = Singleton<RankingDataManager>.Instance.GetCurrentRankGroup(value);
-			foreach (RankGroup.RANK_SCOPE value2 in Enum.GetValues(typeof(RankGroup.RANK_SCOPE)))
+			RankGroup currentRankGroup = Singleton<RankingDataManager>.Instance.GetCurrentRankGroup(rankType);
+			foreach (RankGroup.RANK_SCOPE rankScope in Enum.GetValues(typeof(RankGroup.RANK_SCOPE)))
 			{
-				this.addRanks(this._listViewRankingList[this.getListIndex(value, value2)], currentRankGroup.GetRanks(value2));
+				this.addRanks(this._listViewRankingList[this.getListIndex(rankType, rankScope)], currentRankGroup.GetRanks(rankScope));
 			}
 		}
 		this.showRankingList(this._currentRankType, this._currentRankScope, true);
@@ -152,42 +151,42 @@ public class RankingPanel : SlideDownPanel
 
 	private string getPrefabNameFromRank(Rank rank)
 	{
-		string text = "Prefabs/Map/Ranking/Rank";
+		string prefabName = "Prefabs/Map/Ranking/Rank";
 		// The top three ranks use their own prefabs even when the row is the player's own; only
 		// ranks from 4 on are checked for the "Self" prefab.
 		switch (rank.rank)
 		{
 		case 1:
-			text += "No1";
+			prefabName += "No1";
 			break;
 		case 2:
-			text += "No2";
+			prefabName += "No2";
 			break;
 		case 3:
-			text += "No3";
+			prefabName += "No3";
 			break;
 		default:
 			if (rank.gc_id == Singleton<UserManager>.Instance.CurrentGc().id)
 			{
-				text += "Self";
+				prefabName += "Self";
 			}
 			else
 			{
-				text += "General";
+				prefabName += "General";
 			}
 			break;
 		}
-		return text;
+		return prefabName;
 	}
 
 	private void onRankAdded(GameObject gameObject, object data, int order)
 	{
 		Rank rank = data as Rank;
-		RankItem component = gameObject.GetComponent<RankItem>();
-		component.SetRank(rank);
+		RankItem rankItem = gameObject.GetComponent<RankItem>();
+		rankItem.SetRank(rank);
 		// This adds to the row's own toggle listener, so a click both switches the row's display
 		// and logs the click.
-		component.AddRankItemClickedListener(delegate
+		rankItem.AddRankItemClickedListener(delegate
 		{
 			Singleton<AnalyticsManager>.Instance.Log(Valderix.AnalyticsEvents.RankingEvents.ClickRank());
 		});
@@ -199,22 +198,22 @@ public class RankingPanel : SlideDownPanel
 		// without animation, even if the view hasn't changed.
 		if (isInit)
 		{
-			foreach (RankingDataManager.RANK_TYPE value in Enum.GetValues(typeof(RankingDataManager.RANK_TYPE)))
+			foreach (RankingDataManager.RANK_TYPE type in Enum.GetValues(typeof(RankingDataManager.RANK_TYPE)))
 			{
-				foreach (RankGroup.RANK_SCOPE value2 in Enum.GetValues(typeof(RankGroup.RANK_SCOPE)))
+				foreach (RankGroup.RANK_SCOPE scope in Enum.GetValues(typeof(RankGroup.RANK_SCOPE)))
 				{
-					if (value == rankType && value2 == rankScope)
+					if (type == rankType && scope == rankScope)
 					{
-						this._blockRankingRectList[this.getListIndex(value, value2)].gameObject.SetActive(true);
+						this._blockRankingRectList[this.getListIndex(type, scope)].gameObject.SetActive(true);
 					}
 					else
 					{
-						this._blockRankingRectList[this.getListIndex(value, value2)].gameObject.SetActive(false);
+						this._blockRankingRectList[this.getListIndex(type, scope)].gameObject.SetActive(false);
 					}
 				}
 			}
 			this.setCurrentRankView(rankType, rankScope);
-			this._contentBlocks[1] = this._blockRankingRectList[this.getListIndex(rankType, rankScope)];
+			this._contentBlocks[BLOCK_RANKING_IDX] = this._blockRankingRectList[this.getListIndex(rankType, rankScope)];
 			this.scrollContentFitter.FitContentBlocks(this._contentBlocks, this.contentPaddingTopPercent, this.contentPaddingBottomPercent);
 		}
 		else
@@ -227,7 +226,7 @@ public class RankingPanel : SlideDownPanel
 			}
 			ScrollContentFitter.ReplaceEffect switchEffect = this.getSwitchEffect(rankType, rankScope);
 			this.setCurrentRankView(rankType, rankScope);
-			this.scrollContentFitter.ReplaceContentBlock(this._contentBlocks, this._blockRankingRectList[this.getListIndex(rankType, rankScope)], 1, switchEffect);
+			this.scrollContentFitter.ReplaceContentBlock(this._contentBlocks, this._blockRankingRectList[this.getListIndex(rankType, rankScope)], BLOCK_RANKING_IDX, switchEffect);
 		}
 	}
 
@@ -262,13 +261,13 @@ public class RankingPanel : SlideDownPanel
 	{
 		// The world/self toggle is on for WORLD and off for SELF, matching
 		// onToggleWorldSelfValueChanged.
-		bool isOn = rankScope == RankGroup.RANK_SCOPE.WORLD;
-		bool isOn2 = rankType == RankingDataManager.RANK_TYPE.TERRITORY;
+		bool isWorld = rankScope == RankGroup.RANK_SCOPE.WORLD;
+		bool isTerritory = rankType == RankingDataManager.RANK_TYPE.TERRITORY;
 		// Setting isOn here calls the toggle handlers, which may log analytics and call
 		// showRankingList with the same view again.
-		this.toggleTerritoryRank.isOn = isOn2;
-		this.toggleAnswerRank.isOn = !isOn2;
-		this.toggleWorldSelfRank.isOn = isOn;
+		this.toggleTerritoryRank.isOn = isTerritory;
+		this.toggleAnswerRank.isOn = !isTerritory;
+		this.toggleWorldSelfRank.isOn = isWorld;
 	}
 
 	private void onToggleTerritoryValueChanged(bool value)
@@ -337,8 +336,7 @@ public class RankingPanel : SlideDownPanel
 	{
 		if (this.dropDownList != null)
 		{
-			this.dropDownList.CreateDropDownList((from name in Singleton<RankingDataManager>.Instance.GetRankGroupsNameList()
-				select name).Cast<object>().ToList(), Singleton<RankingDataManager>.Instance.currentRankGroupName, "Prefabs/GUI/DropDownList/DropDownMenuItem");
+			this.dropDownList.CreateDropDownList(Singleton<RankingDataManager>.Instance.GetRankGroupsNameList().Cast<object>().ToList(), Singleton<RankingDataManager>.Instance.currentRankGroupName, "Prefabs/GUI/DropDownList/DropDownMenuItem");
 		}
 	}
 
