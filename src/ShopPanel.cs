@@ -12,7 +12,7 @@ public class ShopPanel : MonoBehaviour, IItemPanel {
 
 	private List<Monster> _monsters;
 	private bool _isInitialized;
-	private ShopItemPage _shopItem;
+	private ShopItemPage _shopItemPage;
 	public int pageCount = 9;
 
 	private void Start() {
@@ -38,17 +38,17 @@ public class ShopPanel : MonoBehaviour, IItemPanel {
 		_monsters = ( List<Monster> )items;
 		// This is the number of pages, found by rounding up. For example, 19 items with a
 		// pageCount of 9 give 2 full pages plus 1 partial page, so 3 pages.
-		var pageSize = _monsters.Count / pageCount;
+		var numberOfPages = _monsters.Count / pageCount;
 		if ( _monsters.Count % pageCount != 0 )
-			pageSize++;
+			numberOfPages++;
 
 		swipePage.RemoveAllPages();
 
 		// An empty list still gets one blank page, so GetCurrentPage always has a page to return.
-		if ( pageSize == 0 ) {
+		if ( numberOfPages == 0 ) {
 			addNewPage();
 		} else {
-			for ( var i = 0; i < pageSize; i++ ) {
+			for ( var i = 0; i < numberOfPages; i++ ) {
 				addNewPage();
 			}
 		}
@@ -65,24 +65,24 @@ public class ShopPanel : MonoBehaviour, IItemPanel {
 	}
 
 	public IPromise AnimationHidePanel() {
-		_shopItem = swipePage.GetCurrentPage().GetComponent<ShopItemPage>();
-		return _shopItem.HideAnimation().Then( () => {
+		_shopItemPage = swipePage.GetCurrentPage().GetComponent<ShopItemPage>();
+		return _shopItemPage.HideAnimation().Then( () => {
 			swipePage.gameObject.SetActive( false );
 			// Restores the scale of the page just hidden before jumping to page 0, so it will show
 			// normally if the user swipes back to it.
-			_shopItem.ShowAllItems();
+			_shopItemPage.ShowAllItems();
 			swipePage.SetToPage(0);
-			_shopItem = swipePage.GetCurrentPage().GetComponent<ShopItemPage>();
+			_shopItemPage = swipePage.GetCurrentPage().GetComponent<ShopItemPage>();
 			// Page 0 is shrunk to zero so the next AnimationShowPanel can grow it in.
-			_shopItem.HideAllItems();
+			_shopItemPage.HideAllItems();
 		} );
 	}
 
 	public IPromise AnimationShowPanel( string kind ) {
 		SetItems( PropsManager.Instance.GetShopitemsByKind( kind ) );
-		_shopItem = swipePage.GetCurrentPage().GetComponent<ShopItemPage>();
-		_shopItem.HideAllItems();
+		_shopItemPage = swipePage.GetCurrentPage().GetComponent<ShopItemPage>();
+		_shopItemPage.HideAllItems();
 		swipePage.gameObject.SetActive( true );
-		return _shopItem.ShowAnimation();
+		return _shopItemPage.ShowAnimation();
 	}
 }

@@ -27,7 +27,7 @@ public class ShopScreen : MonoBehaviour {
 	private bool _isToggling;
 	private bool _isStore = true;
 	private string _currentKind = "All";
-	private ShopItemPage _shopItem;
+	private ShopItemPage _shopItemPage;
 	
 
 	private void Start() {
@@ -41,10 +41,10 @@ public class ShopScreen : MonoBehaviour {
 		});
 		// The first page starts at zero scale so ShowAnimation can grow it in when the screen
 		// opens.
-		_shopItem = shopPanel.swipePage.GetCurrentPage().GetComponent<ShopItemPage>();
-		_shopItem.HideAllItems();
+		_shopItemPage = shopPanel.swipePage.GetCurrentPage().GetComponent<ShopItemPage>();
+		_shopItemPage.HideAllItems();
 		setToggleButtons();
-		_shopItem.ShowAnimation();
+		_shopItemPage.ShowAnimation();
 	}
 	#region Button and toggle event
 
@@ -77,7 +77,7 @@ public class ShopScreen : MonoBehaviour {
 		toggleAll.isOn = true;
 		bagTitle.SetActive( _isStore );
 		shopTitle.SetActive( !_isStore );
-		_shopItem = shopPanel.swipePage.GetCurrentPage().GetComponent<ShopItemPage>();
+		_shopItemPage = shopPanel.swipePage.GetCurrentPage().GetComponent<ShopItemPage>();
 		if(_isStore) {
 			OpenBagPanel();
 		} else {
@@ -119,9 +119,9 @@ public class ShopScreen : MonoBehaviour {
 			_currentKind = kind;
 			IItemPanel panel;
 			if(_isStore) {
-				panel = ( IItemPanel )shopPanel;
+				panel = shopPanel;
 			}  else {
-				panel = ( IItemPanel )bagPanel;
+				panel = bagPanel;
 			}
 
 
@@ -137,9 +137,9 @@ public class ShopScreen : MonoBehaviour {
 	/// The hide layer is shown for the whole animation, which blocks input so no second switch can
 	/// start partway through.
 	/// </summary>
-	private void SetToggling(bool isgottling) {
-		groupHideLayer.SetActive(isgottling);
-		_isToggling = isgottling;
+	private void SetToggling(bool isToggling) {
+		groupHideLayer.SetActive(isToggling);
+		_isToggling = isToggling;
 	}
 	#endregion
 
