@@ -26,9 +26,9 @@ public class JoinClassPanel : MonoBehaviour {
     /// here is shown to the player as it stands.
     /// </summary>
     private static Dictionary<string, string> ErrorMessages = new Dictionary<string, string>() {
-        { WRONG_CLASS_CODE_KEY, "Map/UserInfo/Info/Class/WrongClassCode" },
-        { WRONG_SEAT_NUMBER_KEY, "Map/UserInfo/Info/Class/WrongSeatNumber" },
-        { ALREADY_JOINED_KEY, "Map/UserInfo/Info/Class/ClassAlreadyJoined" }
+        { WRONG_CLASS_CODE_KEY, WRONG_CLASS_CODE },
+        { WRONG_SEAT_NUMBER_KEY, WRONG_SEAT_NUMBER },
+        { ALREADY_JOINED_KEY, ALREADY_JOINED }
     };
 
     private const string WRONG_CLASS_CODE = "Map/UserInfo/Info/Class/WrongClassCode";

@@ -68,7 +68,7 @@ public class MessageCenter : Singleton<MessageCenter>
 		// The cast throws if a message that is not a PrivateMessage is passed.
 		PrivateMessage pMsg = (PrivateMessage)msg;
 		// The server gets a different message type for private messages that belong to a group.
-		string msgType = pMsg.isGroupPrivateMessage ? "Message" : "PrivateMsg";
+		string msgType = pMsg.isGroupPrivateMessage ? PrivateMessage.SERVER_CLASS_NAME_GROUP_PRIVATE : PrivateMessage.SERVER_CLASS_NAME_PRIVATE;
 		ValderixRequest req = APIMessage.DeletePrivateMessage(msgType, msg.id);
 		return Singleton<RequestManager>.Instance.DoQuery(req).Then(response => {
 			return Promise.Resolved();

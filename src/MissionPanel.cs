@@ -52,7 +52,7 @@ public class MissionPanel : SlideDownPanel {
         Singleton<MissionCenter>.Instance.RefreshMissionList()
             .Then(() => {
                 hintNoMission.gameObject.SetActive(Singleton<MissionCenter>.Instance.IsNoMission());
-                addMiisionToListView();
+                addMissionToListView();
                 Singleton<ModalFactory>.Instance.HideLoadingModal();
             })
             .Catch(err => {
@@ -67,7 +67,7 @@ public class MissionPanel : SlideDownPanel {
         modalMissionDetail.Show();
     }
 
-    private void addMiisionToListView() {
+    private void addMissionToListView() {
         listView.ClearList();
         foreach (Mission msn in Singleton<MissionCenter>.Instance.AllMissions()) {
             listView.AddToList(prefabPath, msn);

@@ -126,11 +126,11 @@ public class UserInfoPanel : SlideDownPanel {
     /// constants above.
     /// </summary>
     private void setPolygonValue() {
-        uiPolygon.VerticesDistances[0] = 1;
-        uiPolygon.VerticesDistances[1] = 1;
-        uiPolygon.VerticesDistances[2] = 1;
-        uiPolygon.VerticesDistances[3] = 1;
-        uiPolygon.VerticesDistances[4] = 1;
-        uiPolygon.VerticesDistances[5] = 1;
+        uiPolygon.VerticesDistances[ATTACK_KEY] = 1;
+        uiPolygon.VerticesDistances[HONOR_KEY] = 1;
+        uiPolygon.VerticesDistances[WEALTH_KEY] = 1;
+        uiPolygon.VerticesDistances[RECOVERY_KEY] = 1;
+        uiPolygon.VerticesDistances[LIFE_KEY] = 1;
+        uiPolygon.VerticesDistances[ENERGY_KEY] = 1;
     }
 }
