@@ -1,5 +1,5 @@
 // Stand-in for Google Play Games plugin (GooglePlayGames) and the Google Play services binding type that
-// src/Com/Google/.../AnalyticsService.cs names. No network: a test names the Google user who signs in with
+// src/Com/Google/.../ResultCallback.cs names. No network: a test names the Google user who signs in with
 // PlayGamesPlatform.TestUser (user id). Authenticate answers through EngineLoop.Post (false with no TestUser);
 // then the id token is "google-token-<id>" and each sign-in gives a fresh one-time server auth code
 // "google-code-<id>-<n>". Calls records each Authenticate.
