@@ -25,9 +25,9 @@ public class ImageTextureSequence : MonoBehaviour
 
 	private void play(float fps)
 	{
-		float num = 1f / fps;
+		float frameDuration = 1f / fps;
 		this._timer += Time.deltaTime;
-		if (this._timer < num)
+		if (this._timer < frameDuration)
 		{
 			return;
 		}
