@@ -29,7 +29,7 @@ public class CacheScrollRect: ScrollRect
         {
             // Activated first so the rect is read while the item is active.
             scrollItems[index].gameObject.SetActive (true);
-            var newState = contentChildNeedHide(scrollItems[index]);
+            var newState = contentChildNeedShow(scrollItems[index]);
             if (newState != scrollItems [index].gameObject.activeSelf) {
                 scrollItems [index].gameObject.SetActive (newState);
             }
@@ -49,7 +49,7 @@ public class CacheScrollRect: ScrollRect
     }
 
 
-    bool contentChildNeedHide(Transform child)
+    bool contentChildNeedShow(Transform child)
     {
         var childPosY = child.position.y - ((RectTransform)child).rect.height / 2;
         var parentHeight = ((RectTransform)this.transform).rect.height;
