@@ -462,10 +462,10 @@ public class OpenAnimationPlayer : MonoBehaviour {
   public IPromise PlayOpeningAnimation(ANIMATION animation) {
     switch (animation) {
       case ANIMATION.GROW: {
-        return Promise.All(playOpeningAnimation(false), Singleton<TimerUtil>.Instance.WaitFor(openAnimationTime));
+        return Promise.All(playOpeningAnimation(PLAY_FORWARD), Singleton<TimerUtil>.Instance.WaitFor(openAnimationTime));
       }
       case ANIMATION.SHRINK: {
-        return Promise.All(playOpeningAnimation(true), Singleton<TimerUtil>.Instance.WaitFor(openAnimationTime));
+        return Promise.All(playOpeningAnimation(PLAY_BACKWARD), Singleton<TimerUtil>.Instance.WaitFor(openAnimationTime));
       }
       case ANIMATION.MOVE: {
         return playMoveLandAnimation();
