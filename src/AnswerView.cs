@@ -20,9 +20,9 @@ public class AnswerView : MonoBehaviour
         disableAnswerPanels();
         switch (question.answer_type)
         {
-            case "number":
-            case "alphabet":
-            case "trueFalse":
+            case Question.ANSWER_TYPE_NUMBER:
+            case Question.ANSWER_TYPE_ALPHABET:
+            case Question.ANSWER_TYPE_TRUE_FALSE:
                 if (this.panelSelection != null)
                 {
                     this.panelSelection.gameObject.SetActive(true);
@@ -35,7 +35,7 @@ public class AnswerView : MonoBehaviour
                     _currentAnswerPanel = this.panelSelection;
                 }
                 break;
-            case "alternate_fill":
+            case Question.ANSWER_TYPE_ALTERNATE_FILL:
                 if (this.panelDynaFillin != null)
                 {
                     this.panelDynaFillin.gameObject.SetActive(true);

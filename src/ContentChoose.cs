@@ -511,7 +511,7 @@ public class ContentChoose : MonoBehaviour {
         // list.
         UpdatePreviousState(BACK_TO_VIEW_MODE);
 
-        AnimationUtil.Instance.SlideIn(obj, 100.0f, 0.30f, 2);
+        AnimationUtil.Instance.SlideIn(obj, 100.0f, 0.30f, AnimationUtil.SLIDE_FROM_RIGHT);
     }
 
     private void OnBookVolumeAdded(GameObject obj, object data, int order)
@@ -595,9 +595,9 @@ public class ContentChoose : MonoBehaviour {
 
     private void AnimationCrossSlideIn(GameObject obj, int order)
     {
-        // Rows slide in along alternating axes: odd orders use axis 2 and even orders use axis 1.
-        int axis = ((order % 2) != 0) ? 2 : 1;
-        AnimationUtil.Instance.SlideIn(obj, 100.0f, 0.30f, axis);
+        // Rows slide in from alternating sides: odd orders from the right and even orders from the left.
+        int slideFrom = ((order % 2) != 0) ? AnimationUtil.SLIDE_FROM_RIGHT : AnimationUtil.SLIDE_FROM_LEFT;
+        AnimationUtil.Instance.SlideIn(obj, 100.0f, 0.30f, slideFrom);
     }
 
     private void UpdateSectionPrefabInfo(GameObject obj, Section section, bool isShowParentPath=false)

@@ -45,7 +45,7 @@ public class CourseManager : Singleton<CourseManager>
 	{
 		// Uses the default count, so only the first 10 own courses (highest ids) are checked.
 		// IsEnrolled has the same limit.
-		return GetMyCourses().Exists(c => c.id == courseId && c.course_code == "INT3GR4TED_W0RLD");
+		return GetMyCourses().Exists(c => c.id == courseId && c.course_code == Course.INTEGRATED_COURSE_CODE);
 	}
 
 	public IPromise SwitchToTaiwanCourse()
@@ -53,7 +53,7 @@ public class CourseManager : Singleton<CourseManager>
 		ValderixRequest req;
 		// Lists are sorted by id descending, so this picks the highest-id own course not coded
 		// "INT3GR4TED_W0RLD".
-		var toCourse = _myCourses.Find(c => c.course_code != "INT3GR4TED_W0RLD");
+		var toCourse = _myCourses.Find(c => c.course_code != Course.INTEGRATED_COURSE_CODE);
 		// if toCourse != null, it means taiwan course exists, 
 		// 		we switch course to toCourse
 		// else toCourse does not exist,
@@ -110,7 +110,7 @@ public class CourseManager : Singleton<CourseManager>
 
 	private IPromise getIntegratedCourseId()
 	{
-		ValderixRequest req = APICoursesLobby.GetCourseInfo("INT3GR4TED_W0RLD");
+		ValderixRequest req = APICoursesLobby.GetCourseInfo(Course.INTEGRATED_COURSE_CODE);
 		return Singleton<RequestManager>.Instance.DoQuery(req).Then(response =>
 		{
 			_integratedCourseId = response.DataJSONObject()["id"].AsInt;
@@ -197,7 +197,7 @@ public class CourseManager : Singleton<CourseManager>
 	public bool IsTaiwanVersion()
 	{
 		// Only the "Global" build can count; all other countries return false here.
-		if(Singleton<BuildConfig>.Instance.Country != "Global") return false;
+		if(Singleton<BuildConfig>.Instance.Country != BuildConfig.COUNTRY_GLOBAL) return false;
 		return !UserManager.Instance.CurrentGc().IsInIntegratedCourse();
 	}
 }

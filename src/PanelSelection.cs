@@ -27,7 +27,7 @@ public class PanelSelection : PanelAnswer
         int btnOrder = 0;
         switch (answerType)
         {
-            case "number":
+            case Question.ANSWER_TYPE_NUMBER:
                 btnOrder = 1;
                 foreach (Button selectionBtn in selectionBtns)
                 {
@@ -36,7 +36,7 @@ public class PanelSelection : PanelAnswer
                     btnOrder++;
                 }
                 break;
-            case "alphabet":
+            case Question.ANSWER_TYPE_ALPHABET:
                 btnOrder = 65; // ASCII A
                 foreach (Button selectionBtn in selectionBtns)
                 {
@@ -45,7 +45,7 @@ public class PanelSelection : PanelAnswer
                     btnOrder++;
                 }
                 break;
-            case "trueFalse":
+            case Question.ANSWER_TYPE_TRUE_FALSE:
                 btnOrder = 1;
                 foreach (Button selectionBtn in selectionBtns)
                 {

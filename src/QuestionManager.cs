@@ -185,7 +185,7 @@ public class QuestionManager : Singleton<QuestionManager>
 
                 // PDF explanations are fetched from the file URL; every other partial is built
                 // into HTML from the local data.
-                if (partialName == "pdf_question")
+                if (partialName == Question.EXPLANATION_Q_TYPE_PDF)
                 {
                     var urlStr = (string) response.DataJSONObject()["local"]["file_url"];
                     this.ShowQuestionFromUrl(urlStr, SHOW_ANSWER)
@@ -217,24 +217,24 @@ public class QuestionManager : Singleton<QuestionManager>
 
         switch (partialName)
         {
-        case "choice_question":
+        case Question.EXPLANATION_Q_TYPE_QUESTION_CHOICE:
             var qc = QuestionChoice.NewFromExplanation(local["choice_q"]);
             html = RendererQChoice.GenerateHtml(qc, SHOW_ANSWER);
             break;
 
-        case "true_or_false":
+        case Question.EXPLANATION_Q_TYPE_TRUE_FALSE:
             var qTrueOrFalse = QuestionBasic.NewFromExplanation(local);
             html = RendererQBasic.GenerateHtml(qTrueOrFalse, SHOW_ANSWER);
             break;
 
-        case "fill_in_question":
+        case Question.EXPLANATION_Q_TYPE_FILL_IN:
             var qFill = QuestionFillin.NewFromExplanation(local);
             html = RendererQFillin.GenerateHtml(qFill, SHOW_ANSWER);
             break;
 
         // Spelling bee and unknown partials leave html empty, so an empty explanation file is
         // written.
-        case "spelling_bee_question":
+        case Question.EXPLANATION_Q_TYPE_SPELLING_BEES:
             break;
         }
 

@@ -157,7 +157,7 @@ public class QuestionView : MonoBehaviour
         panelExplanation.SetActive(false);
         textTimeRemain.gameObject.SetActive(false);
 
-        Singleton<WebViewManager>.Instance.InitWebView(0, GameObject.Find("QuestionBody"), onQuestionWebViewLoadComplete);
+        Singleton<WebViewManager>.Instance.InitWebView(WebViewManager.PURPOSE_SHOW_QUESTION, GameObject.Find("QuestionBody"), onQuestionWebViewLoadComplete);
 
         // A pending try-attack result is used first; otherwise the screen rebuilds from a resumed
         // fight.
@@ -208,7 +208,7 @@ public class QuestionView : MonoBehaviour
             panelFighting.SetActive(false);
             panelResult.SetActive(false);
             panelExplanation.SetActive(true);
-            Singleton<WebViewManager>.Instance.InitWebView(1, GameObject.Find("ExplanationBody"), OnExplanationWebViewLoadComplete);
+            Singleton<WebViewManager>.Instance.InitWebView(WebViewManager.PURPOSE_SHOW_EXPLANATION, GameObject.Find("ExplanationBody"), OnExplanationWebViewLoadComplete);
             LoadQuestionFromLocal(PreferenceManager.QExplanationTmpHtmlPath);
 
             currentPanel = PANEL_EXPLANATION;
@@ -273,7 +273,7 @@ public class QuestionView : MonoBehaviour
         }
         // The question is shown only when Result is 0; any other value leaves the fighting panel
         // empty.
-        if (result.Result == 0)
+        if (result.Result == TryAttackResult.RESULT_OK)
         {
             // Response TryAttack
             ShowQuestion(result.AttackQuestions, result.RemainSeconds, result.IsAttackMonster);
@@ -437,7 +437,7 @@ public class QuestionView : MonoBehaviour
             Singleton<ModalFactory>.Instance.HideLoadingModal();
             animatorFithingFadeOut.SetBool("isTrigger", true);
             // The explanation and share buttons are hidden while a quiz mission is in progress.
-            var isMissionOnGoing = Singleton<MissionCenter>.Instance.CurrentMissionMode() == "quiz";
+            var isMissionOnGoing = Singleton<MissionCenter>.Instance.CurrentMissionMode() == Mission.MODE_QUIZ;
             btnResultExplanation.gameObject.SetActive(!isMissionOnGoing);
             btnResultShare.gameObject.SetActive(!isMissionOnGoing);
             if (Singleton<AttackManager>.Instance.GetAttackResult().correct)
