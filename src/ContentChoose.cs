@@ -437,7 +437,7 @@ public class ContentChoose : MonoBehaviour {
     // 刷新科目队列
     private void RefreshSubjects(List<Subject> subjects)
     {
-        RefreshList(vListView, "BlockSubject", true, subjects, OnSebjectAdded);
+        RefreshList(vListView, "BlockSubject", true, subjects, OnSubjectAdded);
     }
 
     // 刷新册队列
@@ -494,7 +494,7 @@ public class ContentChoose : MonoBehaviour {
         
     }
 
-    private void OnSebjectAdded(GameObject obj, object data, int order)
+    private void OnSubjectAdded(GameObject obj, object data, int order)
     {
         Subject subject = data as Subject;
         obj.GetComponentInChildren<Text>().text = subject.name;

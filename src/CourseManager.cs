@@ -9,7 +9,7 @@ public class CourseManager : Singleton<CourseManager>
 	/// -1 means the shared course id has not been fetched yet; SwitchToIntegratedCourse rejects
 	/// while it holds.
 	/// </summary>
-	private const int UNKNOWN_COURSE_CODE = -1;
+	private const int UNKNOWN_COURSE_ID = -1;
 	private const int DEFAULT_COURSE_COUNT = 10;
 
 	private Course _currentCourse;
@@ -19,7 +19,7 @@ public class CourseManager : Singleton<CourseManager>
 	private List<Course> _freeCourses = new List<Course>();
 
 
-	private int _integratedCourseId = UNKNOWN_COURSE_CODE;
+	private int _integratedCourseId = UNKNOWN_COURSE_ID;
 
 	public Course CurrentCourse()
 	{
@@ -81,7 +81,7 @@ public class CourseManager : Singleton<CourseManager>
 
 	public IPromise SwitchToIntegratedCourse()
 	{
-		if(_integratedCourseId == UNKNOWN_COURSE_CODE) return Promise.Rejected(new Exception(I2.Loc.ScriptLocalization.Get("Request/Failed")));
+		if(_integratedCourseId == UNKNOWN_COURSE_ID) return Promise.Rejected(new Exception(I2.Loc.ScriptLocalization.Get("Request/Failed")));
 		ValderixRequest req = APICourses.SwitchCourse(_integratedCourseId);
 		return Singleton<RequestManager>.Instance.DoQuery(req).Then(res => 
 		{

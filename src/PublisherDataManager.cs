@@ -115,10 +115,10 @@ public class PublisherDataManager : Singleton<PublisherDataManager> {
 
     public IPromise ForceRefreshAll () {
         ResetAll ();
-        return RefreshPubliahserData ();
+        return RefreshPublisherData ();
     }
 
-    public IPromise RefreshPubliahserData () {
+    public IPromise RefreshPublisherData () {
         var pData = APIContents.CoursePublisherData ();
         return Singleton<RequestManager>.Instance.DoQuery (pData)
             .Then (response => {

@@ -20,7 +20,7 @@ public class QuestionBasic: ORMModel<QuestionBasic> {
 	/// Finds the Question row whose info table is question_basics and whose q_info_id equals this
 	/// id, built as an expression tree for the ORM query.
 	/// </summary>
-	public Question GetBelongtsToQuestion() {
+	public Question GetBelongsToQuestion() {
 		var param = Expression.Parameter(typeof(Question), "q");
 		BinaryExpression getFirst = Expression.AndAlso(
 			Expression.Equal (Expression.Property (param, typeof(Question).GetMethod ("get_q_info_table_name")), Expression.Constant (Question.Q_INFO_TABLE_QUESTION_BASIC)),

@@ -553,7 +553,7 @@ public class QuestionView : MonoBehaviour
 
         Text labelText = null;
         Text AttackPowerText = null;
-        Text ReceiveMailText = null;
+        Text ReceiveMoneyText = null;
         panel = hasProps ? resultWithProps : resultNoProps;
 
 		// Labels are found by GameObject name inside the active panel; renaming TextAttack,
@@ -566,7 +566,7 @@ public class QuestionView : MonoBehaviour
 			}
 			if (text.name == "TextMoney") {
 				// Money
-				ReceiveMailText = text;
+				ReceiveMoneyText = text;
 			}
 			if (text.name == "LabelAttack") {
 				labelText = text;
@@ -577,7 +577,7 @@ public class QuestionView : MonoBehaviour
             GameObject.Find("ImageAwardProp").GetComponent<Image>().sprite = Singleton<PropsManager>.Instance.GetMonsterSprite(monsterId);
         }
         AttackPowerText.text = AttackText;
-        ReceiveMailText.text = MoneyText;
+        ReceiveMoneyText.text = MoneyText;
         labelText.text = ScriptLocalization.Get(isHealing ? "Room/ResultPanel/HealValue" : "Room/ResultPanel/AttackPower", false);
 
     }

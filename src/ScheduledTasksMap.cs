@@ -25,7 +25,7 @@ public static class ScheduledTasksMap {
     public static ScheduledTask RefreshPublishers()
     {
         return new ScheduledTask(
-            Singleton<PublisherDataManager>.Instance.RefreshPubliahserData, ScheduledTask.FIFTEEN_MINUTES, SCHEDULED_TASK_REFRESH_PUBLISHERS);
+            Singleton<PublisherDataManager>.Instance.RefreshPublisherData, ScheduledTask.FIFTEEN_MINUTES, SCHEDULED_TASK_REFRESH_PUBLISHERS);
     }
 
     /// <summary>
