@@ -29,7 +29,7 @@ public class Question : ORMModel<Question>
 		PDF = 1,
 		AUDIO = 2,
 		VIDEO = 3,
-		IMAGE = 4,
+		BadImageFormatException = 4,
 		TEXT = 5
 	};
 
