@@ -9,7 +9,7 @@ public class CourseManager : Singleton<CourseManager>
 	/// -1 means the shared course id has not been fetched yet; SwitchToIntegratedCourse rejects
 	/// while it holds.
 	/// </summary>
-	private const int UNKNOWN_COURSE_CODE = -1;
+	private const int UNKNOWN_COURSE_ID = -1;
 	private const int DEFAULT_COURSE_COUNT = 10;
 
 	private Course _currentCourse;
@@ -19,7 +19,7 @@ public class CourseManager : Singleton<CourseManager>
 	private List<Course> _freeCourses = new List<Course>();
 
 
-	private int _integratedCourseId = UNKNOWN_COURSE_CODE;
+	private int _integratedCourseId = UNKNOWN_COURSE_ID;
 
 	public Course CurrentCourse()
 	{
@@ -45,7 +45,7 @@ public class CourseManager : Singleton<CourseManager>
 	{
 		// Uses the default count, so only the first 10 own courses (highest ids) are checked.
 		// IsEnrolled has the same limit.
-		return GetMyCourses().Exists(c => c.id == courseId && c.course_code == "INT3GR4TED_W0RLD");
+		return GetMyCourses().Exists(c => c.id == courseId && c.course_code == Course.INTEGRATED_COURSE_CODE);
 	}
 
 	public IPromise SwitchToTaiwanCourse()
@@ -53,7 +53,7 @@ public class CourseManager : Singleton<CourseManager>
 		ValderixRequest req;
 		// Lists are sorted by id descending, so this picks the highest-id own course not coded
 		// "INT3GR4TED_W0RLD".
-		var toCourse = _myCourses.Find(c => c.course_code != "INT3GR4TED_W0RLD");
+		var toCourse = _myCourses.Find(c => c.course_code != Course.INTEGRATED_COURSE_CODE);
 		// if toCourse != null, it means taiwan course exists, 
 		// 		we switch course to toCourse
 		// else toCourse does not exist,
@@ -81,7 +81,7 @@ public class CourseManager : Singleton<CourseManager>
 
 	public IPromise SwitchToIntegratedCourse()
 	{
-		if(_integratedCourseId == UNKNOWN_COURSE_CODE) return Promise.Rejected(new Exception(I2.Loc.ScriptLocalization.Get("Request/Failed")));
+		if(_integratedCourseId == UNKNOWN_COURSE_ID) return Promise.Rejected(new Exception(I2.Loc.ScriptLocalization.Get("Request/Failed")));
 		ValderixRequest req = APICourses.SwitchCourse(_integratedCourseId);
 		return Singleton<RequestManager>.Instance.DoQuery(req).Then(res => 
 		{
@@ -110,7 +110,7 @@ public class CourseManager : Singleton<CourseManager>
 
 	private IPromise getIntegratedCourseId()
 	{
-		ValderixRequest req = APICoursesLobby.GetCourseInfo("INT3GR4TED_W0RLD");
+		ValderixRequest req = APICoursesLobby.GetCourseInfo(Course.INTEGRATED_COURSE_CODE);
 		return Singleton<RequestManager>.Instance.DoQuery(req).Then(response =>
 		{
 			_integratedCourseId = response.DataJSONObject()["id"].AsInt;
@@ -197,7 +197,7 @@ public class CourseManager : Singleton<CourseManager>
 	public bool IsTaiwanVersion()
 	{
 		// Only the "Global" build can count; all other countries return false here.
-		if(Singleton<BuildConfig>.Instance.Country != "Global") return false;
+		if(Singleton<BuildConfig>.Instance.Country != BuildConfig.COUNTRY_GLOBAL) return false;
 		return !UserManager.Instance.CurrentGc().IsInIntegratedCourse();
 	}
 }
