@@ -5,9 +5,9 @@ public static class APIBase
 {
   public static string MODULE = ServerDef.HOST + "/api/";
 	public static ValderixRequest TermsOfUse() {
-    // Terms page is under /application, not /api, and is fetched without an access token or
-    // new-user logging.
-    return new ValderixRequest(ServerDef.HOST + "/application/terms_of_use", null, needAccessToken: false, logNewUser: false);
+    // Terms page is under /application, not /api, and is fetched without an access token; its
+    // reply is taken as it is, not as an API envelope.
+    return new ValderixRequest(ServerDef.HOST + "/application/terms_of_use", null, needAccessToken: false, isAPIRequest: false);
   }
 	
 	public static ValderixRequest SignIn(String account, String password) {

@@ -22,7 +22,7 @@ public class APIOpenID {
 
     // The only sign-in given retries; beforeRetryHook runs before each retry so the caller can
     // refresh the codes.
-    return new ValderixRequest(url, parameters, needAccessToken: false, timeout: 10f, retries: 3, logNewUser: true, beforeRetry: beforeRetryHook);
+    return new ValderixRequest(url, parameters, needAccessToken: false, timeout: 10f, retries: 3, isAPIRequest: true, beforeRetry: beforeRetryHook);
   }
 
   public static ValderixRequest QQSignIn(string userID, string token, string userName = "") {

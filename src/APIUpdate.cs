@@ -2,6 +2,6 @@ public class APIUpdate
 {
   public static ValderixRequest GetItunesVersion(string code) {
     // Store version lookup against Apple's public lookup service, with no access token.
-    return new ValderixRequest(ServerDef.iTunesHost + "lookup?id=" + code, null, needAccessToken: false, logNewUser: false);
+    return new ValderixRequest(ServerDef.iTunesHost + "lookup?id=" + code, null, needAccessToken: false, isAPIRequest: false);
   }
 }

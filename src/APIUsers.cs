@@ -27,7 +27,7 @@ public static class APIUsers
 
   public static ValderixRequest GetNearByGcIDs(int x, int y) {
     // Lives outside /api/users/ and passes x and y in the query string.
-    return new ValderixRequest(ServerDef.HOST + "/users/get_nearby_user_gc_id?x=" + x + "&y=" + y, null, logNewUser: false);
+    return new ValderixRequest(ServerDef.HOST + "/users/get_nearby_user_gc_id?x=" + x + "&y=" + y, null, isAPIRequest: false);
   }
 
   public static ValderixRequest RegisterPushClient(string platform, string regId) {

@@ -42,11 +42,11 @@ public class ValderixRequest
     bool needAccessToken = true,
     float timeout = DEFAULT_TIMEOUT_SECOND,
     int retries = DEFAULT_MAX_RETRY_COUNT,
-    bool logNewUser = true,
+    bool isAPIRequest = true,
     BeforeRetry beforeRetry = null
   )
   {
-    _isAPIRequest = logNewUser;
+    _isAPIRequest = isAPIRequest;
     initRequestIdentity(url);
     setRequestConfig(timeout,needAccessToken,retries);
     initRequestStatus();
