@@ -134,12 +134,12 @@ public class DaltetoTaskExecuter : MonoBehaviour {
 	/* Loading progress related methods */
 	private void showLoadingProgress() {
 		_loadingProgress = Singleton<ModalFactory>.Instance.ShowLoadingProgressModal();
-		initLoadingProgress (0f, 100f, _loadingProgressDescription); 
+		initLoadingProgress (DaltetoTask.MIN_PROGRESS, DaltetoTask.MAX_PROGRESS, _loadingProgressDescription); 
 		trackProgress (START);
 	}
 
 	private void hideLoadingProgress() {
-		updateTotalProgress (100f);
+		updateTotalProgress (DaltetoTask.MAX_PROGRESS);
 		trackProgress (STOP);
 		// The modal stays at 100% for half a second before it closes, unless a new run has begun.
 		Singleton<TimerUtil>.Instance.WaitFor (0.5f).Then(() => {
@@ -170,7 +170,7 @@ public class DaltetoTaskExecuter : MonoBehaviour {
 	private float getTotalProgress() {
 		// Average of per-task progress, e.g. tasks at 40 and 80 give 60.
 		if(_currentTaskQueue.Count == 0) {
-			return 100f;
+			return DaltetoTask.MAX_PROGRESS;
 		}
 		
 		foreach (var pt in _currentTaskQueue) {

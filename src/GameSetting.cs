@@ -42,7 +42,7 @@ public class GameSetting : MonoBehaviour {
 
 		_volume = Singleton<AudioController>.Instance.GetMusicVolume();
         _interval = 80f;
-        soundScroll.value = (!Singleton<AudioController>.Instance.EffectSoundEnable() || _volume == -80f ? 0 : 1);
+        soundScroll.value = (!Singleton<AudioController>.Instance.EffectSoundEnable() || _volume == AudioController.VOLUME_MIN ? 0 : 1);
         volumeSlider.value = ConvertVolumeToValue(_volume);
 
         btnSwitchSound.onClick.AddListener(() => {
@@ -119,7 +119,7 @@ public class GameSetting : MonoBehaviour {
 	}
 
 	private void ToggleEffectSound() {
-    if (Singleton<AudioController>.Instance.GetMusicVolume() == -80f)
+    if (Singleton<AudioController>.Instance.GetMusicVolume() == AudioController.VOLUME_MIN)
     {
       return;
     }
@@ -138,7 +138,7 @@ public class GameSetting : MonoBehaviour {
 	private float GetBarVolume()
     {        
 		_interval = 80f;
-		var bgValue = Math.Abs(_volume - (-80f)) / _interval;
+		var bgValue = Math.Abs(_volume - AudioController.VOLUME_MIN) / _interval;
 		return bgValue        ;
     }
     private void UpdateVolume(float value)
@@ -160,7 +160,7 @@ public class GameSetting : MonoBehaviour {
 
 	private float ConvertVolumeToValue(float volume)
     {
-		var total = volume - (-80f);
+		var total = volume - AudioController.VOLUME_MIN;
 		var border = _interval * volumeGap;
 		if (total < border)
         {
@@ -178,11 +178,11 @@ public class GameSetting : MonoBehaviour {
 		if (value < barValueGap)
         {
 			var volume = value / barValueGap * border;
-			return -80f + volume;
+			return AudioController.VOLUME_MIN + volume;
         } 
 		var remain = value - barValueGap;
 		var volume2 = remain / (1f - barValueGap) * (_interval - border) + border;
-		return -80f + volume2;
+		return AudioController.VOLUME_MIN + volume2;
 
 	}
 

@@ -222,7 +222,7 @@ public class PreferenceManager : MonoBehaviour
 		set
 		{
 			// Values outside -80 to 0 are dropped silently and the previous volume stays stored.
-			if (value < -80f || value > 0f)
+			if (value < AudioController.VOLUME_MIN || value > AudioController.VOLUME_MAX)
 				return;
 			
 			PlayerPrefs.SetInt(KEY_AUDIO_VOLUME_MUSIC, value);
