@@ -173,8 +173,8 @@ public class DaltetoTaskExecuter : MonoBehaviour {
 			return DaltetoTask.MAX_PROGRESS;
 		}
 		
-		foreach (var pt in _currentTaskQueue) {
-			pt.UpdateProgress();
+		foreach (var task in _currentTaskQueue) {
+			task.UpdateProgress();
 		}
 
 		// Calculate average progress of all tasks

@@ -102,11 +102,11 @@ public class GameSetting : MonoBehaviour {
     {
 		go.GetComponent<Button>().onClick.AddListener(() =>
 		{
-			ChangeLanguage langEN = go.GetComponent<ChangeLanguage>();
-			var code = LocalizationManager.GetLanguageCode(langEN._Language);
+			ChangeLanguage changeLanguage = go.GetComponent<ChangeLanguage>();
+			var code = LocalizationManager.GetLanguageCode(changeLanguage._Language);
 			SetLanguageChecked(code);
 			Singleton<AnalyticsManager>.Instance.Log(SettingsEvents.SelectLanguage(code));
-			langEN.ApplyLanguage()
+			changeLanguage.ApplyLanguage()
 				.Then((locale) =>
 				{
 					SetLanguageChecked(locale);

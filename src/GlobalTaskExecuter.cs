@@ -31,8 +31,8 @@ public class GlobalTaskExecuter : Singleton<GlobalTaskExecuter> {
 	}
 
 	private DaltetoTaskExecuter createInitTaskExecuter(bool showLoadingProgressModal) {
-		var ptExecuterBuilder = new DaltetoTaskExecuterBuilder(gameObject);
-		return ptExecuterBuilder
+		var executerBuilder = new DaltetoTaskExecuterBuilder(gameObject);
+		return executerBuilder
 			.SetShowLoadingProgressModal(showLoadingProgressModal)
 			.Build();
 	}

@@ -32,12 +32,12 @@ public class RemoteAction
 
 		try
 		{
-			var inisInfo = Assembly.GetExecutingAssembly().GetType(className);
-			var method = inisInfo.GetMethod(methodName);
+			var classType = Assembly.GetExecutingAssembly().GetType(className);
+			var method = classType.GetMethod(methodName);
 
 			// A static method is invoked on the class, any other on its singleton Instance; an unknown
 			// type or method, or any invocation error, is only logged.
-			var target = method.IsStatic ? null : inisInfo.GetProperty("Instance", BindingFlags.Public | BindingFlags.Static | BindingFlags.FlattenHierarchy).GetValue(null, null);
+			var target = method.IsStatic ? null : classType.GetProperty("Instance", BindingFlags.Public | BindingFlags.Static | BindingFlags.FlattenHierarchy).GetValue(null, null);
 			method.Invoke(target, parameters);
 		}
 		catch(Exception e)

@@ -19,8 +19,8 @@ public class UpdateUtil
             .Then(response =>
             {
                 // A lookup with no results (resultCount 0) passes the check.
-                int data = response.DataJSONObject()["resultCount"].AsInt;
-                if (data == 0)
+                int resultCount = response.DataJSONObject()["resultCount"].AsInt;
+                if (resultCount == 0)
                 {
                     return Promise.Resolved();
                 }
