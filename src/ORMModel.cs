@@ -210,7 +210,7 @@ public abstract class ORMModel<T> where T : new()
 				if (propTypeName == "String[]")
 				{
 					var json = SimpleJSON.JSON.Parse(valueObj.ToString());
-					var jsonBase = (object)json as System.Collections.IEnumerable;
+					var jsonBase = json as System.Collections.IEnumerable;
 
 					i = 0;
 
@@ -232,9 +232,7 @@ public abstract class ORMModel<T> where T : new()
 						
 					foreach (var item in lists)
 					{
-						var temp = item;
-
-						stringArray[i] = temp.Replace("\"", string.Empty);
+						stringArray[i] = item.Replace("\"", string.Empty);
 						i++;
 					}
 
@@ -259,8 +257,7 @@ public abstract class ORMModel<T> where T : new()
 		{
 			foreach (Dictionary<string, object> item in propData)
 			{
-				var temp = GetObjectFromProperties(item);
-				objList.Add(temp);
+				objList.Add(GetObjectFromProperties(item));
 			}
 		}
 

@@ -8,14 +8,14 @@ public class ServerResponse
     // Only the status and data fields of the response JSON are kept.
     JSONNode resultJSONObj = JSON.Parse(www.text);
     
-    this.status = (string)resultJSONObj["status"];
+    this.status = resultJSONObj["status"];
     this.data = resultJSONObj["data"];
   }
 
   public ServerResponse(string response) {
     JSONNode resultJSONObj = JSON.Parse(response);
 
-    this.status = (string)resultJSONObj["status"];
+    this.status = resultJSONObj["status"];
     this.data = resultJSONObj["data"];
   }
 

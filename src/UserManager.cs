@@ -13,9 +13,7 @@ public class UserManager : Singleton<UserManager>
     #region Current Gc
     public float GetCurrentGcQuotaRatio()
     {
-        // The cast is applied after the division, so integer fields would give 0 or 1 instead of a
-        // fraction.
-        return (float)(CurrentGc().quota / CurrentGc().quota_maximum);
+        return CurrentGc().quota / CurrentGc().quota_maximum;
     }
     #endregion
 
