@@ -41,8 +41,8 @@ public class Fighting : MonoBehaviour
 		eulerAngles.y = this._spinDegree;
 		// Tilt is amp*sin(2*pi*f*t): with amp 10 and f 0.5 it swings between -10 and 10 degrees
 		// every 2 s.
-		eulerAngles.x = this.sideRotateAmp * Mathf.Sin(time * 2f * 3.14159274f * this.sideRotateFreq);
-		eulerAngles.z = this.frontRotateAmp * Mathf.Sin(time * 2f * 3.14159274f * this.frontRotateFreq);
+		eulerAngles.x = this.sideRotateAmp * Mathf.Sin(time * 2f * Mathf.PI * this.sideRotateFreq);
+		eulerAngles.z = this.frontRotateAmp * Mathf.Sin(time * 2f * Mathf.PI * this.frontRotateFreq);
 		localRotation.eulerAngles = eulerAngles;
 		base.transform.localRotation = localRotation;
 	}

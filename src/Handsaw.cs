@@ -34,7 +34,7 @@ public class Handsaw : MonoBehaviour
 		Vector3 localPosition = base.transform.localPosition;
 		// Only x is overwritten, so y and z stay as placed; with amp 0.2 and frequency 1 it slides
 		// between -0.2 and 0.2 once a second.
-		localPosition.x = this.moveAmp * Mathf.Sin(time * 2f * 3.14159274f * this._moveFreq);
+		localPosition.x = this.moveAmp * Mathf.Sin(time * 2f * Mathf.PI * this._moveFreq);
 		base.transform.localPosition = localPosition;
 	}
 

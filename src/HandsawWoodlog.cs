@@ -36,7 +36,7 @@ public class HandsawWoodlog : MonoBehaviour
 		Quaternion localRotation = base.transform.localRotation;
 		Vector3 eulerAngles = localRotation.eulerAngles;
 		// The minus sign puts the log's tilt in opposite phase to a saw driven by the same sine.
-		eulerAngles.z = -1f * this.rotateAmp * Mathf.Sin(time * 2f * 3.14159274f * this._rotateFreq);
+		eulerAngles.z = -1f * this.rotateAmp * Mathf.Sin(time * 2f * Mathf.PI * this._rotateFreq);
 		localRotation.eulerAngles = eulerAngles;
 		base.transform.localRotation = localRotation;
 	}
