@@ -25,15 +25,15 @@ public class Constructing : MonoBehaviour
 		this.initParameters();
 		// Applies the new pose right away, so an object reused after being disabled never shows
 		// its old spin or scale.
-		this.updateFighting(0f);
+		this.updateConstructing(0f);
 	}
 
 	private void Update()
 	{
-		this.updateFighting(Time.time);
+		this.updateConstructing(Time.time);
 	}
 
-	private void updateFighting(float time)
+	private void updateConstructing(float time)
 	{
 		Quaternion localRotation = base.transform.localRotation;
 		Vector3 eulerAngles = localRotation.eulerAngles;
