@@ -214,13 +214,13 @@ public class AttackManager : Singleton<AttackManager> {
 
                 // Counl't get question and no_quota
                 if (isNoQuota) {
-                    resolved(1);
+                    resolved(TryAttackResult.RESULT_NO_QUOTA);
                     return;
                 }
 
                 // Couldn't attack hexagon as question is insufficient
                 if (!has_enough_question) {
-                    resolved(2);
+                    resolved(TryAttackResult.RESULT_NO_ENOUGH_Q);
                     return;
                 }
 
@@ -234,7 +234,7 @@ public class AttackManager : Singleton<AttackManager> {
                     tryAttackResult.AttackQuestions = SaveAttackQuestion(response);
                     tryAttackResult.IsAttackMonster = isAttackMonster;
 
-                    resolved(0);
+                    resolved(TryAttackResult.RESULT_OK);
                 }
                 
             } catch (Exception e) {
