@@ -362,7 +362,7 @@ public class Hexagon : MonoBehaviour
 
     _isHighlighted = true;
 
-    return HexagonEffectManager.Instance.MoveHexagon(this, true);
+    return HexagonEffectManager.Instance.MoveHexagon(this, HexagonEffectManager.MOVE_UP);
   }
 
   public IPromise UnhighlightHexagon()
@@ -374,7 +374,7 @@ public class Hexagon : MonoBehaviour
 
     _isHighlighted = false;
 
-    return HexagonEffectManager.Instance.MoveHexagon(this, false);
+    return HexagonEffectManager.Instance.MoveHexagon(this, HexagonEffectManager.MOVE_DOWN);
   }
 
   /// <summary>

@@ -14,8 +14,8 @@ public class HexagonEffectManager : Singleton<HexagonEffectManager> {
 	/// Lifts a selected hexagon to height 0.4 or lowers it back to 0, with an overshoot bounce.
 	/// </summary>
 	public IPromise MoveHexagon(Hexagon hexagon, bool isMoveUp) {
-        float from = isMoveUp? 0f : 0.4f;
-        float to = isMoveUp? 0.4f : 0f;
+        float from = isMoveUp? Hexagon.MIN_BASE_HEIGHT : Hexagon.MAX_BASE_HEIGHT;
+        float to = isMoveUp? Hexagon.MAX_BASE_HEIGHT : Hexagon.MIN_BASE_HEIGHT;
         float dist = isMoveUp? hexMoveUpBounceDist : hexMoveDownBounceDist;
         
         // The resting height is stored before animating, so code reading it mid-animation sees the
