@@ -27,7 +27,7 @@ public class HexCoord : Coord
 
   public HexCoord(PixCoord pixCoord)
   {
-    _coord = HexUtils.Pixel2Hex((Vector3)pixCoord);
+    _coord = HexUtils.Pixel2Hex(pixCoord);
   }
 
   public float hx
@@ -100,7 +100,7 @@ public class HexCoord : Coord
   /// </summary>
   public static Vector2 DistanceVector(HexCoord diff, float distance)
   {
-    float x = distance * (float)0.5 * Mathf.Sqrt(3);
+    float x = distance * 0.5f * Mathf.Sqrt(3);
     float y = distance;
     return new Vector2(x * diff.x, y * diff.y);
   }

@@ -14,10 +14,10 @@ public class HexagonBuilder {
     /// </summary>
     public HexagonBuilder(HexCoord hexCoord, GameObject hexagonProto, GameObject mapContainer, bool isProtoPrefab = true) {
         if (isProtoPrefab) {
-            _hexagonObject = Object.Instantiate(hexagonProto, (Coord)hexCoord.ToPix(), hexagonProto.transform.rotation) as GameObject;
+            _hexagonObject = Object.Instantiate(hexagonProto, hexCoord.ToPix(), hexagonProto.transform.rotation) as GameObject;
         } else {
             _hexagonObject = hexagonProto;
-            _hexagonObject.transform.position = (Coord)hexCoord.ToPix();
+            _hexagonObject.transform.position = hexCoord.ToPix();
         }
 
         _hexagonObject.transform.parent = mapContainer.transform;

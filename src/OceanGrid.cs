@@ -23,7 +23,7 @@ public class OceanGrid : MonoBehaviour
 
   public string Key
   {
-    get { return HexUtils.GetKey((Vector3)_gridCoord); }
+    get { return HexUtils.GetKey(_gridCoord); }
   }
 
   public float GridHeight

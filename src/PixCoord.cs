@@ -32,7 +32,7 @@ public class PixCoord : Coord
   /// </summary>
   public PixCoord(HexCoord hexCoord)
   {
-    _coord = HexUtils.Hex2Pixel((Vector3)hexCoord);
+    _coord = HexUtils.Hex2Pixel(hexCoord);
   }
 
   public float x
