@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 
 
@@ -115,13 +116,13 @@ public class ModalPropsEffect : Modal
     /// </summary>
     private void getEffectValue(Monster props, Hexagon targetHexagon = null)
     {
-        if (System.Linq.Enumerable.Any(QUOTA_RELATE_PROPS, name => name == props.name))
+        if (QUOTA_RELATE_PROPS.Any(name => name == props.name))
         {
             this.valueBarTotal = (int)Singleton<UserManager>.Instance.CurrentGc().quota_maximum;
             this.valueBarAdd = this.getAddQuotaValue(props);
             this.valueBarCurent = System.Math.Max((int)Singleton<UserManager>.Instance.CurrentGc().quota - valueBarAdd, 0);
         }
-        else if (System.Linq.Enumerable.Any(LAND_HP_RELATE_PROPS, name => name == props.name))
+        else if (LAND_HP_RELATE_PROPS.Any(name => name == props.name))
         {
             // targetHexagon must be non-null for fertilizer items; the default of null only suits
             // quota items.
