@@ -52,10 +52,10 @@ public class HexagonSelectManager : Singleton<HexagonSelectManager> {
 
         // Highlight, lift and camera move run together; the returned promise settles when all
         // three do.
-        IPromise onScreenClick = Promise.All(highlightHexagonsWith(_selectedHexagon.gcId), updateSelectedHexagon(), Singleton<CameraView>.Instance.MoveTo(hexCoord, 0.5f));
+        IPromise selectHexagon = Promise.All(highlightHexagonsWith(_selectedHexagon.gcId), updateSelectedHexagon(), Singleton<CameraView>.Instance.MoveTo(hexCoord, 0.5f));
         Singleton<SelectPointerRenderer>.Instance.RenderSelectPointerOn(_selectedHexagon);
 
-        return onScreenClick;
+        return selectHexagon;
     }
 
     public IPromise HighlightHexagons(Hexagon[] hexagons, bool isHighlight = HIGHLIGHT) {
@@ -136,7 +136,7 @@ public class HexagonSelectManager : Singleton<HexagonSelectManager> {
         _highlightedGcId = gcId;
 
         // gcId "0" only removes the old highlight and highlights nothing.
-        if (gcId == "0") {
+        if (gcId == Hexagon.WILD_GCID) {
             if (hexagonsWithOldGcId == null) {
                 return Promise.Resolved();
             }
