@@ -204,11 +204,11 @@ public class CameraView : Singleton<CameraView> {
 		// on a 100-wide view adds 30 left and 30 right.
 		float viewMarginFactor = isCached ? this.viewMarginFactor : 0f;
 		
-		float expandedTopLeftX = cameraViewBoundaries[1].x - viewMarginFactor * _cameraViewPort.Width;//좌
-		float expandedBottomRightX = cameraViewBoundaries[2].x + viewMarginFactor * _cameraViewPort.Width;//우
+		float expandedTopLeftX = cameraViewBoundaries[CameraViewPort.TOP_LEFT].x - viewMarginFactor * _cameraViewPort.Width;//좌
+		float expandedBottomRightX = cameraViewBoundaries[CameraViewPort.BOTTOM_RIGHT].x + viewMarginFactor * _cameraViewPort.Width;//우
 		
-		float expandedTopLeftY = cameraViewBoundaries[1].y - viewMarginFactor * _cameraViewPort.Height;//위
-		float expandedBottomRightY = cameraViewBoundaries[2].y + viewMarginFactor * _cameraViewPort.Height;//아래
+		float expandedTopLeftY = cameraViewBoundaries[CameraViewPort.TOP_LEFT].y - viewMarginFactor * _cameraViewPort.Height;//위
+		float expandedBottomRightY = cameraViewBoundaries[CameraViewPort.BOTTOM_RIGHT].y + viewMarginFactor * _cameraViewPort.Height;//아래
 
 		// Expanded edges are clamped to the map bounds, so near an edge the margin is cut short.
 		expandedTopLeftX =
@@ -221,16 +221,16 @@ public class CameraView : Singleton<CameraView> {
 		expandedBottomRightY =
 			expandedBottomRightY > mapSetting.bottom ? mapSetting.bottom : expandedBottomRightY;
 
-		PixCoord[] ExpandedCameraViewBoundaries = new PixCoord[4];
+		PixCoord[] ExpandedCameraViewBoundaries = new PixCoord[CameraViewPort.BOUNDARY_NUM];
 		// Corner order is 0 = left-bottom, 1 = left-top, 2 = right-bottom, 3 = right-top;
 		// IsInsideCameraViewPort relies on this order after hex conversion.
-		ExpandedCameraViewBoundaries[0] = new PixCoord (
+		ExpandedCameraViewBoundaries[CameraViewPort.BOTTOM_LEFT] = new PixCoord (
 			expandedTopLeftX, expandedBottomRightY);
-		ExpandedCameraViewBoundaries[1] = new PixCoord (
+		ExpandedCameraViewBoundaries[CameraViewPort.TOP_LEFT] = new PixCoord (
 			expandedTopLeftX, expandedTopLeftY);
-		ExpandedCameraViewBoundaries[2] = new PixCoord (
+		ExpandedCameraViewBoundaries[CameraViewPort.BOTTOM_RIGHT] = new PixCoord (
 			expandedBottomRightX, expandedBottomRightY);
-		ExpandedCameraViewBoundaries[3] = new PixCoord (
+		ExpandedCameraViewBoundaries[CameraViewPort.TOP_RIGHT] = new PixCoord (
 			expandedBottomRightX, expandedTopLeftY);
 		return ExpandedCameraViewBoundaries;
 	}

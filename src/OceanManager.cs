@@ -56,10 +56,10 @@ public class OceanManager : MonoBehaviour
 	{
 		// Index 1 is used as the minimum corner and index 2 as the maximum, so boundaries must be
 		// passed in that order.
-		int xMin = (int)_currOceanGridBounds[1].x;
-		int xMax = (int)_currOceanGridBounds[2].x;
-		int yMin = (int)_currOceanGridBounds[1].y;
-		int yMax = (int)_currOceanGridBounds[2].y;
+		int xMin = (int)_currOceanGridBounds[CameraViewPort.TOP_LEFT].x;
+		int xMax = (int)_currOceanGridBounds[CameraViewPort.BOTTOM_RIGHT].x;
+		int yMin = (int)_currOceanGridBounds[CameraViewPort.TOP_LEFT].y;
+		int yMax = (int)_currOceanGridBounds[CameraViewPort.BOTTOM_RIGHT].y;
 
 		for (int ix = xMin; ix <= xMax; ix++) {
 			for (int iy = yMin; iy <= yMax; iy++) {
@@ -81,10 +81,10 @@ public class OceanManager : MonoBehaviour
 			return;
 		}
 
-		int xMin = (int)_prevOceanGridBounds[1].x;
-		int xMax = (int)_prevOceanGridBounds[2].x;
-		int yMin = (int)_prevOceanGridBounds[1].y;
-		int yMax = (int)_prevOceanGridBounds[2].y;
+		int xMin = (int)_prevOceanGridBounds[CameraViewPort.TOP_LEFT].x;
+		int xMax = (int)_prevOceanGridBounds[CameraViewPort.BOTTOM_RIGHT].x;
+		int yMin = (int)_prevOceanGridBounds[CameraViewPort.TOP_LEFT].y;
+		int yMax = (int)_prevOceanGridBounds[CameraViewPort.BOTTOM_RIGHT].y;
 
 		for (int ix = xMin; ix <= xMax; ix++) {
 			for (int iy = yMin; iy <= yMax; iy++) {
@@ -102,10 +102,10 @@ public class OceanManager : MonoBehaviour
 
 	private bool isWithinCurrentBounds(PixCoord pixCoord)
 	{
-		int xMin = (int)_currOceanGridBounds[1].x;
-		int xMax = (int)_currOceanGridBounds[2].x;
-		int yMin = (int)_currOceanGridBounds[1].y;
-		int yMax = (int)_currOceanGridBounds[2].y;
+		int xMin = (int)_currOceanGridBounds[CameraViewPort.TOP_LEFT].x;
+		int xMax = (int)_currOceanGridBounds[CameraViewPort.BOTTOM_RIGHT].x;
+		int yMin = (int)_currOceanGridBounds[CameraViewPort.TOP_LEFT].y;
+		int yMax = (int)_currOceanGridBounds[CameraViewPort.BOTTOM_RIGHT].y;
 
 		return pixCoord.x >= xMin &&
 			pixCoord.x <= xMax &&
