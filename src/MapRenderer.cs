@@ -82,8 +82,7 @@ public class MapRenderer : Singleton<MapRenderer>
 			// each key keeps at most one object per hexagon.
 			RecycleLandStatus(landStatusKey, hexagon.GetLandStatusObject(landStatusKey));
 
-			GameObject landStatus = null;
-			landStatus = acquireLandStatusGameObject(landStatusKey);
+			GameObject landStatus = acquireLandStatusGameObject(landStatusKey);
 			if (landStatus == null) {
 				// Only the fighting and constructing keys have prefabs; other keys render nothing.
 				GameObject prefab = getLandStatusPrefab(landStatusKey);
