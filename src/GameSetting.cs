@@ -164,12 +164,10 @@ public class GameSetting : MonoBehaviour {
 		var border = _interval * volumeGap;
 		if (total < border)
         {
-			var value = total / border * barValueGap;
-			return value;
+			return total / border * barValueGap;
 		}
 		var remain = total - border;
-		var value2 = barValueGap + remain / (_interval - border) * (1f - barValueGap);
-		return value2;
+		return barValueGap + remain / (_interval - border) * (1f - barValueGap);
     }
 
 	private float ConvertValueToVloume(float value)
